@@ -1,0 +1,613 @@
+using System;
+using System.Collections.Generic;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
+using System.Windows.Media;
+using System.Windows.Threading;
+using System.Globalization;
+using System.Runtime.CompilerServices;
+using System.ComponentModel;
+
+namespace TORREBEX.WPF.Controls
+{
+    public partial class HsNumericUpDown : Control, IInputControl, ILabelControl
+    {
+        #region +-的按钮设置
+        /// <summary>
+        /// 依赖属性：Interval
+        /// </summary>
+        [Description("指示每单击一下按钮时增加或减少的数量。")]
+        [Bindable(true)]
+        [Category("Behavior")]
+        public decimal Interval
+        {
+            // Accessors only forward to GetValue/SetValue on the registered dependency property;
+            // bindings, styles and animations bypass them, so any validation belongs in the
+            // property's callbacks, not here.
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return (decimal)this.GetValue(IntervalProperty); }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { this.SetValue(IntervalProperty, value); }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private static object CoerceToMinimum(DependencyObject a, object b)
+        {
+            // Coerce callback that clamps a decimal value up to Minimum; values at or above
+            // Minimum pass through unchanged. Example: with Minimum 5, a value of 3 becomes 5 and
+            // a value of 7 stays 7.
+            decimal num = ((HsNumericUpDown)a).Minimum;
+            // The cast assumes the property being coerced is typed decimal; registering this
+            // callback on any other property type throws InvalidCastException.
+            decimal newValue = (decimal)b;
+            // Only the lower bound is enforced here; the comparison is strict, so a value equal to
+            // Minimum is returned as is.
+            if (newValue < num)
+            {
+                return num;
+            }
+            return newValue;
+        }
+
+        /// <summary>
+        /// Changing Interval commits whatever is pending from the keyboard, so text still being
+        /// typed is applied before later button or wheel steps use the new step size.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private static void OnIntervalPropertyChanged(DependencyObject a, DependencyPropertyChangedEventArgs b)
+        {
+            // The cast assumes the callback is registered on HsNumericUpDown itself; any other
+            // owner type throws InvalidCastException.
+            HsNumericUpDown d = (HsNumericUpDown)a;
+            d.CommitKeyboardChange();
+        }
+
+        [Description("获取或设置一个值，指示是否支持鼠标滚轮改变值。")]
+        [Category("Behavior")]
+        [DefaultValue(true)]
+        public bool SupportMouseWheel
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return (bool)this.GetValue(SupportMouseWheelProperty); }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { this.SetValue(SupportMouseWheelProperty, value); }
+        }
+
+        /// <summary>
+        /// 依赖属性：TrackMouseWheelWhenMouseOver
+        /// </summary>
+        [Category("Behavior")]
+        [DefaultValue(false)]
+        [Description("获取或设置一个值，指示否支持鼠标悬停时(不获取焦点)滚动滚轮改变值。")]
+        public bool TrackMouseWheelWhenMouseOver
+        {
+            // TrackMouseWheelWhenMouseOver lets the wheel change the value without focus; it is
+            // meaningful only while SupportMouseWheel is true.
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return (bool)this.GetValue(TrackMouseWheelWhenMouseOverProperty); }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { this.SetValue(TrackMouseWheelWhenMouseOverProperty, value); }
+        }
+        #endregion
+        #region +-的按钮出现，消失的属性
+        [Description("获取或设置一个值，指示+ -按钮显示的方式。")]
+        [Category("Appearance")]
+        [DefaultValue(false)]
+        [Bindable(true)]
+        public HideUpDownButtons HideUpDownButtons
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return (HideUpDownButtons)this.GetValue(HideUpDownButtonsProperty); }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { this.SetValue(HideUpDownButtonsProperty, value); }
+        }
+        #endregion
+        #region +-的按钮位置和显示边框
+        /// <summary>
+        ///  获取或设置标签元素的外边距
+        /// </summary>
+        [Description("获取或设置标签元素的外边距。")]
+        public Thickness UpDownButtonsMargin
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return (Thickness)this.GetValue(UpDownButtonsMarginProperty); }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { this.SetValue(UpDownButtonsMarginProperty, value); }
+        }
+        /// <summary>
+        ///  获取或设置是否显示+-按钮边框
+        /// </summary>
+        [Description("获取或设置是否显示+-按钮边框。")]
+        public bool ShowUpDownBtnsBorder
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return (bool)this.GetValue(ShowUpDownBtnsBorderProperty); }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { this.SetValue(ShowUpDownBtnsBorderProperty, value); }
+        }
+        /// <summary>
+        /// DefaultValue NaN tells the designer that an unset width means automatic sizing; the
+        /// coerce callback maps negative input back to that state.
+        /// </summary>
+        [DefaultValue(double.NaN)]
+        [Category("Appearance")]
+        [Bindable(true)]
+        [Description("获取或设置加减按钮宽度。")]
+        public double UpDownButtonsWidth
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return (double)this.GetValue(UpDownButtonsWidthProperty); }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { this.SetValue(UpDownButtonsWidthProperty, value); }
+        }
+
+        /// <summary>
+        /// Coerce callback for UpDownButtonsWidth: negative widths become NaN, and NaN leaves the
+        /// width to layout, matching the declared default of NaN.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private static object CoerceUpDownButtonsWidth(DependencyObject a, object b)
+        {
+            try
+            {
+                // A value that is not a boxed double fails the cast and falls to the catch, which
+                // also yields NaN, so coercion never throws.
+                double value = (double)b;
+                // Zero and positive infinity are not negative and pass through; only values below
+                // zero are replaced.
+                if (value < 0.0) value = double.NaN;
+                return value;
+            }
+            catch
+            {
+                return double.NaN;
+            }
+        }
+        #endregion
+        #region 其他特性
+        /// <summary>
+        /// 获取或设置一个值，指示是否支持手工输入。
+        /// </summary>
+        [Description("获取或设置一个值，指示是否支持手工输入。")]
+        [Category("Behavior")]
+        [DefaultValue(true)]
+        public bool SupportManualInput
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return (bool)this.GetValue(SupportManualInputProperty); }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { this.SetValue(SupportManualInputProperty, value); }
+        }
+
+
+        /// <summary>
+        /// Keeps the inner text box read-only whenever manual input is switched off or the control
+        /// itself is read-only.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private static void OnSupportManualInputChanged(DependencyObject a, DependencyPropertyChangedEventArgs b)
+        {
+            // OldValue and NewValue are compared as boxed objects, so this is a reference
+            // comparison and is true even when both hold the same bool; the null check guards the
+            // unboxing cast below.
+            if (b.OldValue != b.NewValue && b.NewValue != null)
+            {
+                HsNumericUpDown c = (HsNumericUpDown)a;
+                // The non-short-circuit OR on bools evaluates IsReadOnly as well; the box is
+                // writable only when manual input is on and IsReadOnly is false.
+                c.SetTextBoxReadOnly((!(bool)b.NewValue) | c.IsReadOnly);
+            }
+        }
+
+        /// <summary>
+        /// 数值语言文化特性，仅表示显示的语言文化，并不是真正的一种语言格式
+        /// </summary>
+        [DefaultValue(null)]
+        [Category("Behavior")]
+        [Description("获取或设置一个值，指示StringFormat属性的语言文化。")]
+        public CultureInfo Culture
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return (CultureInfo)this.GetValue(CultureProperty); }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { this.SetValue(CultureProperty, value); }
+        }
+
+        /// <summary>
+        /// 依赖属性：SelectAllOnlyFocus
+        /// </summary>
+        [DefaultValue(false)]
+        [Category("Behavior")]
+        [Description("获取或设置一个值，仅第一次获取焦点时全选文本。")]
+        [Bindable(true)]
+        public bool SelectAllOnlyFocus
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return (bool)this.GetValue(SelectAllOnlyFocusProperty); }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { this.SetValue(SelectAllOnlyFocusProperty, value); }
+        }
+
+        /// <summary>
+        /// 依赖属性：SelectAllOnFocus
+        /// </summary>
+        [DefaultValue(false)]
+        [Category("Behavior")]
+        [Bindable(true)]
+        [Description("获取或设置一个值，指示是否支持文本框获取焦点时全选文本。")]
+        public bool SelectAllOnFocus
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return (bool)this.GetValue(SelectAllOnFocusProperty); }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { this.SetValue(SelectAllOnFocusProperty, value); }
+        }
+
+        /// <summary>
+        /// 依赖属性：IsKeepSelectAllOnFocus
+        /// </summary>
+        [DefaultValue(false)]
+        [Category("Behavior")]
+        [Bindable(true)]
+        [Description("获取或设置一个值，指示是否支持文本框获取焦点时始终全选文本。")]
+        public bool IsKeepSelectAllOnFocus
+        {
+            // IsKeepSelectAllOnFocus, SelectAllOnFocus and SelectAllOnlyFocus are independent
+            // flags; this file does not rank them, so any precedence between them is decided by
+            // the focus handling code.
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return (bool)this.GetValue(IsKeepSelectAllOnFocusProperty); }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { this.SetValue(IsKeepSelectAllOnFocusProperty, value); }
+        }
+
+        /// <summary>
+        /// 依赖属性：DisableDecimals
+        /// </summary>
+        [Bindable(true)]
+        [Category("Common")]
+        [Description("获取或设置一个值，指示是否不显示小数。")]
+        [DefaultValue(false)]
+        public bool DisableDecimals
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return (bool)this.GetValue(DisableDecimalsProperty); }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { this.SetValue(DisableDecimalsProperty, value); }
+        }
+
+
+        /// <summary>
+        /// Turning DisableDecimals on drops the fractional part of the current value at once;
+        /// turning it off never restores digits already removed.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private static void OnDisableDecimalsChanged(DependencyObject a, DependencyPropertyChangedEventArgs b)
+        {
+            HsNumericUpDown numericUpDown = (HsNumericUpDown)a;
+            // A null Value is left alone, so an empty box stays empty rather than becoming zero.
+            if ((bool)b.NewValue && (numericUpDown.Value.HasValue))
+            {
+                // Truncate rounds toward zero, not down. Example: 3.7 becomes 3 and -3.7 becomes
+                // -3.
+                numericUpDown.Value = Math.Truncate(numericUpDown.Value.GetValueOrDefault());
+            }
+        }
+
+        /// <summary>
+        /// 依赖属性：DisableNegative
+        /// </summary>
+        [DefaultValue(false)]
+        [Category("Common")]
+        [Bindable(true)]
+        [Description("获取或设置一个值，指示是否禁止输入负数。")]
+        public bool DisableNegative
+        {
+            // DisableNegative has no change callback here, so switching it on does not alter a
+            // negative value that is already set.
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return (bool)this.GetValue(DisableNegativeProperty); }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { this.SetValue(DisableNegativeProperty, value); }
+        }
+
+        /// <summary>
+        /// 依赖属性：ChineseNumberVisibility
+        /// </summary>
+        [DefaultValue(false)]
+        [Description("显示中文数字标签")]
+        [Bindable(true)]
+        [Category("Behavior")]
+        public bool ChineseNumberVisibility
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return (bool)this.GetValue(ChineseNumberVisibilityProperty); }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { this.SetValue(ChineseNumberVisibilityProperty, value); }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private static void OnChineseNumberVisibilityChanged(DependencyObject a, DependencyPropertyChangedEventArgs b)
+        {
+            // Showing or hiding the Chinese numeral label is delegated to the adorner update, so
+            // toggling the property takes effect immediately and does not wait for the next value
+            // change.
+            HsNumericUpDown d = (HsNumericUpDown)a;
+            d.UpdateChineseAdorner();
+        }
+
+        /// <summary>
+        /// 依赖属性：ChineseNumberVisibilityOnGotFocus
+        /// </summary>
+        [Description("获取或设置一个值，指示获取焦点时是否显示中文数值标签。")]
+        [Bindable(true)]
+        [Category("Behavior")]
+        [DefaultValue(false)]
+        public bool ChineseNumberVisibilityOnGotFocus
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return (bool)this.GetValue(ChineseNumberVisibilityOnGotFocusProperty); }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { this.SetValue(ChineseNumberVisibilityOnGotFocusProperty, value); }
+        }
+
+        /// <summary>
+        /// 依赖属性：HoldUp
+        /// </summary>
+        [Category("Behavior")]
+        [DefaultValue(false)]
+        [Bindable(true)]
+        [Description("上下按键，鼠标按下不释放时，连续执行上下按键点击事件")]
+        public bool HoldUp
+        {
+            // HoldUp repeats the button's click while the mouse stays pressed, so each repeat
+            // applies Interval once more and is subject to the same coercion as a single click.
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return (bool)this.GetValue(HoldUpProperty); }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { this.SetValue(HoldUpProperty, value); }
+        }
+        #endregion
+        #region +-按钮设置  属性面板初始设置
+        [Description("获取或设置+-按钮背景的画刷。")]
+        public Brush UpDownBtnBackgroundBrush
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return (Brush)this.GetValue(UpDownBtnBackgroundBrushProperty); }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { this.SetValue(UpDownBtnBackgroundBrushProperty, value); }
+        }
+
+        [Description("获取或设置+按钮前景的画刷。")]
+        public Brush UpBtnForegroundBrush
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return (Brush)this.GetValue(UpBtnForegroundBrushProperty); }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { this.SetValue(UpBtnForegroundBrushProperty, value); }
+        }
+
+        [Description("获取或设置-按钮前景的画刷。")]
+        public Brush DownBtnForegroundBrush
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return (Brush)this.GetValue(DownBtnForegroundBrushProperty); }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { this.SetValue(DownBtnForegroundBrushProperty, value); }
+        }
+        #endregion
+        #region +-按钮设置 鼠标停留
+        [Description("获取或设置鼠标悬停时+按钮背景的画刷。")]
+        public Brush UpBtnBackgroundMouseOverBrush
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return (Brush)this.GetValue(UpBtnBackgroundMouseOverBrushProperty); }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { this.SetValue(UpBtnBackgroundMouseOverBrushProperty, value); }
+        }
+        [Description("获取或设置鼠标悬停时-按钮背景的画刷。")]
+        public Brush DownBtnBackgroundMouseOverBrush
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return (Brush)this.GetValue(DownBtnBackgroundMouseOverBrushProperty); }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { this.SetValue(DownBtnBackgroundMouseOverBrushProperty, value); }
+        }
+        [Description("获取或设置鼠标悬停时+按钮前景的画刷。")]
+        public Brush UpBtnForegroundMouseOverBrush
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return (Brush)this.GetValue(UpBtnForegroundMouseOverBrushProperty); }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { this.SetValue(UpBtnForegroundMouseOverBrushProperty, value); }
+        }
+        [Description("获取或设置鼠标悬停时-按钮前景的画刷。")]
+        public Brush DownBtnForegroundMouseOverBrush
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return (Brush)this.GetValue(DownBtnForegroundMouseOverBrushProperty); }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { this.SetValue(DownBtnForegroundMouseOverBrushProperty, value); }
+        }
+        #endregion
+        #region + - 按钮设置 鼠标按下
+        [Description("获取或设置鼠标按下时+按钮背景的画刷。")]
+        public Brush UpBtnBackgroundPressedBrush
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return (Brush)this.GetValue(UpBtnBackgroundPressedBrushProperty); }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { this.SetValue(UpBtnBackgroundPressedBrushProperty, value); }
+        }
+        [Description("获取或设置鼠标按下时-按钮背景的画刷。")]
+        public Brush DownBtnBackgroundPressedBrush
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return (Brush)this.GetValue(DownBtnBackgroundPressedBrushProperty); }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { this.SetValue(DownBtnBackgroundPressedBrushProperty, value); }
+        }
+        [Description("获取或设置鼠标按下时+按钮前景的画刷。")]
+        public Brush UpBtnForegroundPressedBrush
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return (Brush)this.GetValue(UpBtnForegroundPressedBrushProperty); }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { this.SetValue(UpBtnForegroundPressedBrushProperty, value); }
+        }
+        [Description("获取或设置鼠标按下时-按钮前景的画刷。")]
+        public Brush DownBtnForegroundPressedBrush
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return (Brush)this.GetValue(DownBtnForegroundPressedBrushProperty); }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { this.SetValue(DownBtnForegroundPressedBrushProperty, value); }
+        }
+        #endregion
+        #region 圆角
+        [Description("获取或设置此元素的角到圆的程度。")]
+        public CornerRadius CornerRadius
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return (CornerRadius)this.GetValue(CornerRadiusProperty); }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { this.SetValue(CornerRadiusProperty, value); }
+        }
+        #endregion
+        #region IInputControl 成员
+
+        /// <summary>
+        /// SupportFormatWithInputting controls whether Culture formatting is reapplied while the
+        /// user types instead of only when the edit is committed.
+        /// </summary>
+        [DefaultValue(false)]
+        [Category("Behavior")]
+        [Description("获取或设置一个值，指示是否支持输入过程中格式化。")]
+        public bool SupportFormatWithInputting
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return (bool)this.GetValue(SupportFormatWithInputtingProperty); }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { this.SetValue(SupportFormatWithInputtingProperty, value); }
+        }
+
+        /// <summary>
+        /// MaxLength limits only characters typed by hand, including separators and sign; values
+        /// set by buttons, wheel or code are not cut to this length.
+        /// </summary>
+        [Description("获取或设置可在文本框中手动输入的最大字符数。")]
+        [Browsable(true)]
+        [EditorBrowsable(EditorBrowsableState.Advanced)]
+        public int MaxLength
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return (int)this.GetValue(MaxLengthProperty); }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { this.SetValue(MaxLengthProperty, value); }
+        }
+        #endregion
+        #region ILabelControl 成员
+        [Description("获取或设置用省略号代替左侧多余文本")]
+        public TextTrimming LabelTextTrimming
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return (TextTrimming)this.GetValue(LabelTextTrimmingProperty); }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { this.SetValue(LabelTextTrimmingProperty, value); }
+        }
+        #endregion
+        #region ILabelControItems 成员
+        /// <summary>
+        ///  -按钮内容模板。
+        /// </summary>
+        [Description("获取或设置-按钮内容模板。")]
+        public DataTemplate DownBtnContentTemplate
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return (DataTemplate)this.GetValue(DownBtnContentTemplateProperty); }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { this.SetValue(DownBtnContentTemplateProperty, value); }
+        }
+        [Description("获取或设置+按钮内容模板。")]
+        public DataTemplate UpBtnContentTemplate
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return (DataTemplate)this.GetValue(UpBtnContentTemplateProperty); }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { this.SetValue(UpBtnContentTemplateProperty, value); }
+        }
+
+        [Description("获取或设置标签标记元素的标记。")]
+        [EditorBrowsable(EditorBrowsableState.Advanced)]
+        [Browsable(true)]
+        public string LabelRemark
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return (string)this.GetValue(LabelRemarkProperty); }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { this.SetValue(LabelRemarkProperty, value); }
+        }
+        [EditorBrowsable(EditorBrowsableState.Advanced)]
+        [Description("获取或设置标签标记的字体颜色画刷。")]
+        [Browsable(true)]
+        public Brush LabelRemarkBrush
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return (Brush)this.GetValue(LabelRemarkBrushProperty); }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { this.SetValue(LabelRemarkBrushProperty, value); }
+        }
+        [Description("获取或设置标签标记横向的对齐方式。")]
+        [EditorBrowsable(EditorBrowsableState.Advanced)]
+        [Browsable(true)]
+        public HorizontalAlignment LabelRemarkHorizontalAlignment
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return (HorizontalAlignment)this.GetValue(LabelRemarkHorizontalAlignmentProperty); }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { this.SetValue(LabelRemarkHorizontalAlignmentProperty, value); }
+        }
+        [EditorBrowsable(EditorBrowsableState.Advanced)]
+        [Description("获取或设置标签标记纵向的对齐方式。")]
+        [Browsable(true)]
+        public VerticalAlignment LabelRemarkVerticalAlignment
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return (VerticalAlignment)this.GetValue(LabelRemarkVerticalAlignmentProperty); }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { this.SetValue(LabelRemarkVerticalAlignmentProperty, value); }
+        }
+        [Description("获取或设置标签元标记素的外边距。")]
+        [Browsable(true)]
+        [EditorBrowsable(EditorBrowsableState.Advanced)]
+        public Thickness LabelRemarkContentMargin
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return (Thickness)this.GetValue(LabelRemarkContentMarginProperty); }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { this.SetValue(LabelRemarkContentMarginProperty, value); }
+        }
+        [EditorBrowsable(EditorBrowsableState.Advanced)]
+        [Description("获取或设置标签标签标记元素的字号元素的字号。")]
+        [Browsable(true)]
+        public double LabelRemarkFontSize
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return (double)this.GetValue(LabelRemarkFontSizeProperty); }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { this.SetValue(LabelRemarkFontSizeProperty, value); }
+        }
+        [Browsable(true)]
+        [Description("获取或设置标签标签标签标记元素的字体。")]
+        [EditorBrowsable(EditorBrowsableState.Advanced)]
+        public FontFamily LabelRemarkFontFamily
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return (FontFamily)this.GetValue(LabelRemarkFontFamilyProperty); }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { this.SetValue(LabelRemarkFontFamilyProperty, value); }
+        }
+        #endregion
+    }
+}
