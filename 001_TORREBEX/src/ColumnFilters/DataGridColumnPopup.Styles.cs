@@ -17,18 +17,18 @@ namespace ColumnFilters
         /// Plain holder for the parts of one column's filter popup; every member may be null until
         /// assigned.
         /// </summary>
-        public DataGridColumnHeader Header { get; set; }
+        public DataGridColumnHeader ColumnHeader { get; set; }
 
         public Popup Popup { get; set; }
 
-        public ItemsControl ItemsControl { get; set; }
+        public ItemsControl List { get; set; }
 
-        public FrameworkElement PopupHost { get; set; }
+        public FrameworkElement CheckAll { get; set; }
 
-        public FrameworkElement PopupChild { get; set; }
+        public FrameworkElement SubmitButton { get; set; }
 
-        public HsCheckBox SelectAllCheckBox { get; set; }
+        public HsCheckBox CheckBox { get; set; }
 
-        public HsTextBox SearchTextBox { get; set; }
+        public HsTextBox SearchBox { get; set; }
     }
 }

@@ -369,6 +369,11 @@ internal sealed class BindingProxy : DependencyObject, IDisposable
 namespace TORREBEX.WPF.Controls
 {
 	/// <summary>
+	/// 选中项变化事件的处理方法
+	/// </summary>
+	public delegate void HsCheckedEventHandle(object sender, HsCheckedEventArgs e);
+
+	/// <summary>
 	/// Event data naming the key and item added to or removed from a checked set.
 	/// </summary>
 	public class HsCheckedEventArgs : RoutedEventArgs
@@ -417,6 +422,11 @@ namespace TORREBEX.WPF.Controls
 			internal set { this.m_RemovedItem = value; }
 		}
 	}
+
+	/// <summary>
+	/// 选中状态变化事件的处理方法
+	/// </summary>
+	public delegate void HsCheckedStatusChangedEventHandler(object sender, HsCheckedStatusChangedEventArgs e);
 
 	/// <summary>
 	/// Event data for one item's checked state; null IsChecked means indeterminate.

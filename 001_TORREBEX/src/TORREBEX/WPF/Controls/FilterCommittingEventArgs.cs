@@ -6,6 +6,11 @@ using System.Windows.Controls.Primitives;
 namespace TORREBEX.WPF.Controls
 {
     /// <summary>
+    /// 筛选提交事件的处理方法
+    /// </summary>
+    public delegate void FilterCommittingEventHandle(object sender, FilterCommittingEventArgs e);
+
+    /// <summary>
     /// Event data raised before a column filter is applied. Handlers may set Cancel to stop it and
     /// may change whether blank or non-blank values are included.
     /// </summary>

@@ -6,6 +6,11 @@ using System.Windows.Controls.Primitives;
 namespace TORREBEX.WPF.Controls
 {
     /// <summary>
+    /// 自定义筛选事件的处理方法
+    /// </summary>
+    public delegate void CustonFilterEventHandle(object sender, HsDataGridCustomFilterEventArgs e);
+
+    /// <summary>
     /// Event data carrying the selected filter conditions, keyed by the binding path of each
     /// column, each with its list of conditions.
     /// </summary>

@@ -7,6 +7,11 @@ using System.Windows.Data;
 namespace TORREBEX.WPF.Controls
 {
     /// <summary>
+    /// 筛选工具识别事件的处理方法
+    /// </summary>
+    public delegate void FilterToolDiscerningEventHandle(object sender, FilterToolDiscerningEventArgs e);
+
+    /// <summary>
     /// Event data for choosing which filter conditions the column's filter tool offers; only
     /// FilterCondtions is settable by handlers, the column fields are filled in before raising.
     /// </summary>

@@ -11,7 +11,6 @@ using Coercion;
 
 namespace TORREBEX.WPF.Controls
 {
-    using TORREBEX.WPF.Controls.Common;
 
     /// <summary>
     /// 下拉组合框

@@ -5,7 +5,6 @@ namespace TORREBEX.WPF.Controls
     using System.Windows.Controls.Primitives;
     using System.Windows.Data;
     using System.Windows.Media;
-    using TORREBEX.WPF.Controls.Common;
     using EditorBrowsableAttribute = System.ComponentModel.EditorBrowsableAttribute;
     using EditorBrowsableState = System.ComponentModel.EditorBrowsableState;
     using MethodImpl = System.Runtime.CompilerServices.MethodImplAttribute;

@@ -18,7 +18,6 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
 using System.Windows.Threading;
-using TORREBEX.WPF.Controls.Utilitys.Language;
 
 namespace TORREBEX.WPF.Controls;
 

@@ -533,7 +533,7 @@ namespace TORREBEX.WPF.Controls
             {
                 if (SecondaryPopup == null)
                 {
-                    var popups = VisualTreeFinder.FindChildren<HsComboBoxPopup>(this, null);
+                    var popups = VisualTreeUtil.VisualTreeFinder.FindChildren<HsComboBoxPopup>(this, null);
                     if (popups.Count > 0)
                     {
                         // When several popups are found, the last one in the list is used.

@@ -686,13 +686,13 @@ namespace TORREBEX.WPF.Controls
             }
 
             columnFilterState = this.ColumnFilterModel;
-            verticalScrollBar = TreeHelper.FindChild<ScrollBar>(headerScrollViewer, Resources2.StringLookup.GetString(27474));
+            verticalScrollBar = VisualTreeUtil.VisualTreeFinder.FindChild<ScrollBar>(headerScrollViewer, Resources2.StringLookup.GetString(27474));
             if (verticalScrollBar != null)
             {
                 verticalScrollBar.PreviewMouseRightButtonDown += OnScrollBarPreviewMouseRightButtonDown;
                 VerticalScrollBar = verticalScrollBar;
             }
-            headerScrollBar = TreeHelper.FindChild<ScrollBar>(headerScrollViewer, Resources2.StringLookup.GetString(27522));
+            headerScrollBar = VisualTreeUtil.VisualTreeFinder.FindChild<ScrollBar>(headerScrollViewer, Resources2.StringLookup.GetString(27522));
             if (headerScrollBar != null)
             {
                 // Only an all-star layout listens for size changes of the header scroll bar.
@@ -714,8 +714,8 @@ namespace TORREBEX.WPF.Controls
             if (refreshThread != null)
                 refreshThread.Abort();
             isFilterPending = false;
-            itemsAdapter.EnumerableView().ItemsSource = null;
-            itemsAdapter.CheckBox_AllCheck().IsChecked = false;
+            itemsAdapter.List.ItemsSource = null;
+            itemsAdapter.CheckBox.IsChecked = false;
             OnFilterPopupClosed(new RoutedEventArgs());
         }
 
@@ -727,7 +727,7 @@ namespace TORREBEX.WPF.Controls
             FilterRefreshContext context = new FilterRefreshContext();
             context.Grid = this;
             if (e.PropertyName != Resources2.StringLookup.GetString(10514)) return;
-            context.Conditions = itemsAdapter.EnumerableView().ItemsSource as List<FilterCondition>;
+            context.Conditions = itemsAdapter.List.ItemsSource as List<FilterCondition>;
             // An empty or missing condition list produces no filter pass.
             if (context.Conditions == null || context.Conditions.Count == 0) return;
             this.Dispatcher.BeginInvoke(new Action(context.Apply));

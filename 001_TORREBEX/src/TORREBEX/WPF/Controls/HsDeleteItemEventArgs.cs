@@ -4,6 +4,11 @@ using System.Windows;
 namespace TORREBEX.WPF.Controls
 {
     /// <summary>
+    /// 删除项事件的处理方法
+    /// </summary>
+    public delegate void HsDeleteItemEventHandle(object sender, HsDeleteItemEventArgs e);
+
+    /// <summary>
     /// Specialized delete event arguments.
     /// </summary>
     /// <remarks>

@@ -695,7 +695,7 @@ namespace TORREBEX.WPF.Controls
             FrameworkElement originalSource = e.Source as FrameworkElement;
             // A drag starts only when the template helper finds a child named "ControlTemplate"
             // under the clicked element, so clicks on buttons or text do not move the window.
-            FrameworkElement element = TreeHelper.FindChild<FrameworkElement>(originalSource, "ControlTemplate");
+            FrameworkElement element = VisualTreeUtil.VisualTreeFinder.FindChild<FrameworkElement>(originalSource, "ControlTemplate");
             if (element != null)
             {
                 // DragMove runs a modal move loop. It returns only after the mouse button is

@@ -399,6 +399,11 @@ namespace TORREBEX.WPF.Controls
     }
 
     /// <summary>
+    /// 消息关闭事件的处理方法
+    /// </summary>
+    public delegate void MessageClosingEventHandle(object sender, MessageClosingEventArgs e);
+
+    /// <summary>
     ///     Event data for the <see cref="HsMessageControl.MessageClosing" /> event.
     /// </summary>
     public class MessageClosingEventArgs : RoutedEventArgs

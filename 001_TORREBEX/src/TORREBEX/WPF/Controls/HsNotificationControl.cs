@@ -455,6 +455,11 @@ namespace TORREBEX.WPF.Controls
     }
 
     /// <summary>
+    /// 通知关闭事件的处理方法
+    /// </summary>
+    public delegate void NotificationClosingEventHandle(object sender, NotificationClosingEventArgs e);
+
+    /// <summary>
     /// Provides data for the NotificationClosing event.
     /// </summary>
     public class NotificationClosingEventArgs : RoutedEventArgs

@@ -8,7 +8,6 @@ using System.Windows.Data;
 using System.Windows.Media;
 using System.Windows.Threading;
 using System.Windows.Media.Effects;
-using TORREBEX.WPF.Controls.Common;
 using System.ComponentModel.Design;
 using Coercion;
 namespace TORREBEX.WPF.Controls
@@ -692,14 +691,14 @@ namespace TORREBEX.WPF.Controls
         #endregion  ---自定义事件
         #region ---属性增加和减小的方式设置
         /// <summary>
-        /// This selects the stepping style, with IncreaseDecreaseType.UpDow as the default. The
+        /// This selects the stepping style, with IncreaseDecreaseType.UpDown as the default. The
         /// metadata has no change callback, so a new mode applies only where code reads the
         /// property.
         /// </summary>
         public static readonly DependencyProperty IncreaseDecreaseModeProperty =
            DependencyProperty.Register("IncreaseDecreaseMode",
                                                typeof(IncreaseDecreaseType), typeof(HsNumericUpDown),
-                                               new PropertyMetadata(IncreaseDecreaseType.UpDow));
+                                               new PropertyMetadata(IncreaseDecreaseType.UpDown));
         #endregion
         #region 构造
         /// <summary>

@@ -503,6 +503,11 @@ namespace TORREBEX.WPF.Controls
         }
     }
 
+    /// <summary>
+    /// 数值增减事件的处理方法
+    /// </summary>
+    public delegate void NumericUpDownChangedRoutedEventHandler(object sender, NumericUpDownChangedRoutedEventArgs e);
+
     public class NumericUpDownChangedRoutedEventArgs : RoutedEventArgs
     {
 

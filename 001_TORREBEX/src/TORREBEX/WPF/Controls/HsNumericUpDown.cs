@@ -8,7 +8,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Data;
-using TORREBEX.WPF.Controls.Common;
 
 namespace TORREBEX.WPF.Controls
 {

@@ -192,7 +192,7 @@ namespace TORREBEX.WPF.Controls
             // The command's tag is expected to be the item's ContentPresenter; the owning
             // ListBoxItem is found by walking up from it.
             ContentPresenter sourcePanel = tag as ContentPresenter;
-            ListBoxItem sourceContainerItem = TreeHelper.TryFindParent<ListBoxItem>(sourcePanel);
+            ListBoxItem sourceContainerItem = VisualTreeUtil.VisualTreeFinder.FindParent<ListBoxItem>(sourcePanel);
             if (sourceContainerItem != null)
             {
                 // The drag payload is the container's DataContext, which is the ShuttleSourceItem

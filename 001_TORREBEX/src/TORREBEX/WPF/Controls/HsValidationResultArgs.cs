@@ -6,6 +6,11 @@ using System.Windows;
 namespace TORREBEX.WPF.Controls
 {
     /// <summary>
+    /// 验证结果事件的处理方法
+    /// </summary>
+    public delegate void HsValidationResultEventHandle(object sender, HsValidationResultArgs e);
+
+    /// <summary>
     /// 验证结果事件参数
     /// </summary>
     public class HsValidationResultArgs : RoutedEventArgs

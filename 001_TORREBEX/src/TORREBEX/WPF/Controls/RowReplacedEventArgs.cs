@@ -3,6 +3,11 @@ using System.Windows;
 namespace TORREBEX.WPF.Controls
 {
     /// <summary>
+    /// 行替换后事件的处理方法
+    /// </summary>
+    public delegate void RowReplacedEventHandle(object sender, RowReplacedEventArgs e);
+
+    /// <summary>
     /// Event data raised after a row swap, carrying the moved Content object and the index it ended
     /// up at.
     /// </summary>

@@ -4,6 +4,11 @@ using System.Windows.Controls;
 namespace TORREBEX.WPF.Controls
 {
     /// <summary>
+    /// 行替换前事件的处理方法
+    /// </summary>
+    public delegate void RowReplacingEventHandle(object sender, RowReplacingEventArgs e);
+
+    /// <summary>
     /// Event data raised before a row is swapped in the list view. Setting Cancel stops the swap;
     /// OldIndex and NewIndex are positions in the data source, and PreItem or NextItem are the
     /// neighbouring Content objects.

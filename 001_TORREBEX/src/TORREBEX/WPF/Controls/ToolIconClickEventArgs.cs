@@ -5,6 +5,11 @@ using System.Windows.Controls;
 namespace TORREBEX.WPF.Controls
 {
     /// <summary>
+    /// 工具图标点击事件的处理方法
+    /// </summary>
+    public delegate void ToolIconClickEventHandle(object sender, ToolIconClickEventArgs e);
+
+    /// <summary>
     /// Event data for a filter icon click; handlers can suppress the popup or name columns whose
     /// filtering is disabled.
     /// </summary>

@@ -1,0 +1,11 @@
+namespace TORREBEX.WPF.Controls
+{
+    /// <summary>
+    /// 行详情的展开方式
+    /// </summary>
+    public enum DataGridExpandMode
+    {
+        ZeroOrMore,
+        ZeroOrOne
+    }
+}

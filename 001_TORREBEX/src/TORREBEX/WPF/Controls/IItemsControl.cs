@@ -1,0 +1,9 @@
+namespace TORREBEX.WPF.Controls
+{
+    /// <summary>
+    /// 列表类控件
+    /// </summary>
+    public interface IItemsControl
+    {
+    }
+}

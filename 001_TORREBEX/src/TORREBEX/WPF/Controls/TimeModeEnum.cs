@@ -1,0 +1,11 @@
+namespace TORREBEX.WPF.Controls
+{
+    /// <summary>
+    /// 时间格式
+    /// </summary>
+    public enum TimeModeEnum
+    {
+        Long,
+        Short
+    }
+}
