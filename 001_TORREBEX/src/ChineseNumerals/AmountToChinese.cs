@@ -540,10 +540,10 @@ namespace ChineseNumerals
                     }
 
                     fractionPart = builder.ToString();
-                    // Integer parts longer than 13 digits, like fractions longer than 4, are
-                    // returned as the plain number text. Both ends of the amount are bounded
-                    // before any spelling starts.
-                    if ((fractionPart.Length > 4) || (integerPart.Length > 13))
+                    // Integer parts longer than 12 digits (the unit table reaches 仟亿), like
+                    // fractions longer than 4, are returned as the plain number text. Both ends of
+                    // the amount are bounded before any spelling starts.
+                    if ((fractionPart.Length > 4) || (integerPart.Length > 12))
                     {
                         return text;
                     }
@@ -563,8 +563,8 @@ namespace ChineseNumerals
                 else
                 {
                     isInteger = true;
-                    // The same 13-digit limit applies when the value has no decimal point at all.
-                    if (text.Length > 13)
+                    // The same 12-digit limit applies when the value has no decimal point at all.
+                    if (text.Length > 12)
                     {
                         return text;
                     }
@@ -614,7 +614,7 @@ namespace ChineseNumerals
 
                     if (digit != 0)
                     {
-                        current = "零壹贰叁肆伍陆柒捌玖".Substring(digit, 1) + "仟佰拾亿仟佰拾万仟佰拾元角分厘".Substring(unitIndex, 1);
+                        current = "零壹贰叁肆伍陆柒捌玖".Substring(digit, 1) + "仟佰拾亿仟佰拾万仟佰拾元角分厘".Substring("仟佰拾亿仟佰拾万仟佰拾元角分厘".Length - unitIndex, 1);
                     }
                     else
                     {
@@ -666,7 +666,7 @@ namespace ChineseNumerals
                     if (result.Length > 0)
                     {
                         firstChar = result.Substring(0, 1);
-                        currentUnit = "仟佰拾亿仟佰拾万仟佰拾元角分厘".Substring(unitIndex, 1);
+                        currentUnit = "仟佰拾亿仟佰拾万仟佰拾元角分厘".Substring("仟佰拾亿仟佰拾万仟佰拾元角分厘".Length - unitIndex, 1);
                         if ("仟佰拾万仟佰拾亿仟佰拾元角分".IndexOf(firstChar) > 0)
                         {
                             if ("仟佰拾万仟佰拾亿仟佰拾元角分".IndexOf(currentUnit) > "仟佰拾万仟佰拾亿仟佰拾元角分".IndexOf(firstChar))
@@ -687,7 +687,9 @@ namespace ChineseNumerals
 
             private string ConvertFractionPart(string digits, bool afterInteger)
             {
-                bool isShort = digits.Length <= 4;
+                // The unit table has three fraction units (角分厘); a longer fraction is spelled
+                // digit by digit.
+                bool isShort = digits.Length <= 3;
                 if (isShort)
                 {
                     return ConvertFractionWithUnits(digits, afterInteger);
@@ -729,7 +731,7 @@ namespace ChineseNumerals
                     digit = Convert.ToInt16(digits.Substring(position, 1));
                     if (digit != 0)
                     {
-                        current = "零壹贰叁肆伍陆柒捌玖".Substring(digit, 1) + "仟佰拾亿仟佰拾万仟佰拾元角分厘".Substring(unitIndex, 1);
+                        current = "零壹贰叁肆伍陆柒捌玖".Substring(digit, 1) + "仟佰拾亿仟佰拾万仟佰拾元角分厘".Substring("仟佰拾亿仟佰拾万仟佰拾元角分厘".Length - unitIndex, 1);
                     }
                     else
                     {
