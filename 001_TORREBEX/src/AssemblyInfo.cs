@@ -5,6 +5,7 @@ using System.Runtime.InteropServices;
 using System.Resources;
 #region Assembly Attributes
 [assembly: ComVisible(false)]
+[assembly: ThemeInfo(ResourceDictionaryLocation.None, ResourceDictionaryLocation.SourceAssembly)]
 [assembly: CLSCompliant(true)]
 [assembly: AssemblyTitle("TORREBEX.WPF.Controls")]
 [assembly: AssemblyDescription("")]
