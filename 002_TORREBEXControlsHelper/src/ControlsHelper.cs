@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using System.IO;
 using System.Linq;
+using System.Management;
 using System.Net;
 using System.Net.NetworkInformation;
 using System.Net.Sockets;
@@ -348,10 +349,18 @@ namespace TORREBEX.Controls.Helper
 
             return string.Empty;
         }
+        /// <summary>
+        /// 获取本机网卡的物理地址：第一块已连接、非回环网卡的地址，如 "001A2B3C4D5E"
+        /// </summary>
         public static string Mac()
         {
             try
             {
+                foreach (NetworkInterface adapter in NetworkInterface.GetAllNetworkInterfaces())
+                {
+                    if (adapter.OperationalStatus == OperationalStatus.Up && adapter.NetworkInterfaceType != NetworkInterfaceType.Loopback)
+                        return adapter.GetPhysicalAddress().ToString();
+                }
                 return string.Empty;
             }
             catch
@@ -363,10 +372,18 @@ namespace TORREBEX.Controls.Helper
         {
             return Dns.GetHostName();
         }
+        /// <summary>
+        /// 获取第一个处理器的ID（WMI Win32_Processor.ProcessorId），取不到时返回空串
+        /// </summary>
         public static string CpuID()
         {
             try
             {
+                using (var searcher = new ManagementObjectSearcher("SELECT ProcessorId FROM Win32_Processor"))
+                {
+                    foreach (ManagementObject mo in searcher.Get())
+                        return mo["ProcessorId"].ToString().Trim();
+                }
                 return string.Empty;
             }
             catch
@@ -374,10 +391,18 @@ namespace TORREBEX.Controls.Helper
                 return string.Empty;
             }
         }
+        /// <summary>
+        /// 获取第一块硬盘的序列号（WMI Win32_DiskDrive.SerialNumber），取不到时返回空串
+        /// </summary>
         public static string HardDiskID()
         {
             try
             {
+                using (var searcher = new ManagementObjectSearcher("SELECT SerialNumber FROM Win32_DiskDrive"))
+                {
+                    foreach (ManagementObject mo in searcher.Get())
+                        return mo["SerialNumber"].ToString().Trim();
+                }
                 return string.Empty;
             }
             catch

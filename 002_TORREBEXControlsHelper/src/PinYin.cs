@@ -71,6 +71,9 @@ namespace TORREBEX.Controls.Helper
 
             foreach (var pyChars in pyCharLists)
             {
+                // Count is captured once per character, before its readings, so the combinations
+                // added for one reading are not branched again by the next.
+                int len = pyList.Count;
                 for (int j = 0; j < pyChars.Length; j++)
                 {
                     if (j == 0)
@@ -87,9 +90,6 @@ namespace TORREBEX.Controls.Helper
                     }
                     else
                     {
-                        // Count is captured before the loop so the combinations added here are not
-                        // themselves branched again within this reading.
-                        int len = pyList.Count;
                         // Each extra reading copies every existing combination with its last
                         // character swapped, so a string whose characters have 2 and 3 readings
                         // yields 2 × 3 = 6 combinations.
@@ -169,17 +169,12 @@ namespace TORREBEX.Controls.Helper
                     var index = filterObj.FilterIndex; //注意
                     for (int i = 0; i < filterText.Length; i++)    //将过滤字符拆分
                     {
-                        // Each typed combination overwrites the result, so only the last entry of
-                        // the filter array decides whether this column matches.
+                        // A match by any typed combination counts for this column.
                         index = MinIndexof(filter, filterText[i]);
                         if (index >= 0)
                         {
                             filterObj.FilterIndex = index;
                             isRet = true;
-                        }
-                        else
-                        {
-                            isRet = false;
                         }
                     }
                     // The first column that matches ends the search for the row.
