@@ -26,5 +26,26 @@ namespace TORREBEX.Tests.ControlsHelper
             // 重 reads zhòng or chóng: both initials find 重庆银行.
             Assert.Equal(new[] { "B2" }, "cq".FilterDataSoruceByPiny(Banks(), "Code"));
         }
+
+        // 单 reads dan, chan or shan; 行 reads xing or hang; letters and digits stay as typed.
+        [Theory]
+        [InlineData("单", new[] { "D", "C", "S" })]
+        [InlineData("单行", new[] { "DX", "CX", "SX", "DH", "CH", "SH" })]
+        [InlineData("a1行", new[] { "a1X", "a1H" })]
+        public void GetFirstPinyin_gives_each_combination_of_readings_once(string text, string[] expected)
+        {
+            Assert.Equal(expected, text.GetFirstPinyin());
+        }
+
+        [Fact]
+        public void A_row_matching_any_reading_of_the_typed_text_is_kept()
+        {
+            var dt = new DataTable();
+            dt.Columns.Add("Name");
+            dt.Rows.Add("X1");
+            dt.Rows.Add("上海");
+            dt.Rows.Add("财务");
+            Assert.Equal(new[] { "X1", "上海" }, "行".FilterDataSoruceByPiny(dt, "Name"));
+        }
     }
 }
