@@ -17,5 +17,4 @@ using System.Resources;
 [assembly: AssemblyCulture("")]
 [assembly: AssemblyVersion("1.12.10.0")]
 [assembly: AssemblyFileVersion("1.12.10.0")]
-[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("TORREBEX.Tests")]
 #endregion

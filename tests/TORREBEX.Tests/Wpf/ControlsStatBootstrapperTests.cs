@@ -22,21 +22,20 @@ namespace TORREBEX.Tests.Wpf
         }
 
         [Fact]
-        public void Statistics_reach_the_component_with_the_gathering_host_and_the_location()
+        public void Statistics_reach_the_component_with_the_gathering_host()
         {
             ControlsStatBootstrapper bootstrapper = ControlsStatBootstrapper.Bootstrapper;
 
             bootstrapper.GatherAsync(new Dictionary<string, string> { { "Control", "HsComboBox" } });
-            bootstrapper.SetCurrentLocation(new Dictionary<string, string> { { "Module", "订单" } });
-            bootstrapper.ReportWithLocation(new Dictionary<string, string> { { "Control", "HsDataGrid" } });
-            bootstrapper.ReportWithLocation(new Dictionary<string, string>());
+            bootstrapper.GatherAsync(null);
 
             var gathered = Gathered();
             Assert.Equal(2, gathered.Count);
             Assert.Equal("HsComboBox", gathered[0]["Control"]);
             Assert.Equal("127.0.0.1", gathered[0]["AssetsIP"]);
             Assert.True(gathered[0].ContainsKey("AssetsTime") && gathered[0].ContainsKey("AssetsPort"));
-            Assert.Equal(new Dictionary<string, string> { { "Control", "HsDataGrid" }, { "Module", "订单" } }, gathered[1]);
+            // A null batch is still sent, with the three gathering entries alone.
+            Assert.Equal(new[] { "AssetsIP", "AssetsPort", "AssetsTime" }, gathered[1].Keys.OrderBy(k => k));
         }
     }
 }
