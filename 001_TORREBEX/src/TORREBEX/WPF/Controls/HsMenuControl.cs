@@ -518,7 +518,7 @@ namespace TORREBEX.WPF.Controls {
                 return null;
             }
 
-            menu.p4dGRNGsad = true;
+            menu.isFloated = true;
             menuContainer.Children.Remove(menu);
 
             // Docked pages at or above the removed page's layer drop by one.
@@ -560,7 +560,7 @@ namespace TORREBEX.WPF.Controls {
             if (menu == null) return null;
             if (!menu.IsFloated) return null;
 
-            menu.p4dGRNGsad = false;
+            menu.isFloated = false;
             menu.FloatedWnd = null;
             menu.IsActived = false;
             menuContainer.Children.Add(menu);
@@ -690,10 +690,10 @@ namespace TORREBEX.WPF.Controls {
             if (!EnableMenuDrag) return;
             // Only one drag runs at a time.
             if (proxyWnd != null) return;
-            MouseEventArgs args = param.UyDm4d9hGA() as MouseEventArgs;
+            MouseEventArgs args = param.EventArgs as MouseEventArgs;
             if (args.LeftButton != MouseButtonState.Pressed) return;
 
-            FrameworkElement row = param.kDkmlbDFxq() as FrameworkElement;
+            FrameworkElement row = param.Tag as FrameworkElement;
 
             Point point = args.GetPosition(this);
             Point loc = args.GetPosition(row);
@@ -748,8 +748,8 @@ namespace TORREBEX.WPF.Controls {
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void HeaderMouseDownCallback(ItemMouseEventArgs param) {
             if (!EnableMenuDrag) return;
-            MouseEventArgs args = param.UyDm4d9hGA() as MouseEventArgs;
-            movePoint = args.GetPosition(param.kDkmlbDFxq() as IInputElement);
+            MouseEventArgs args = param.EventArgs as MouseEventArgs;
+            movePoint = args.GetPosition(param.Tag as IInputElement);
         }
 
         /// <summary>
@@ -757,7 +757,7 @@ namespace TORREBEX.WPF.Controls {
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void HeaderClickedCallback(ItemMouseEventArgs param) {
-            HsMenuItem selectItem = GetMenuData(param.kDkmlbDFxq() as FrameworkElement);
+            HsMenuItem selectItem = GetMenuData(param.Tag as FrameworkElement);
             if (selectItem == null) return;
             if (!selectItem.Equals(foldMenuItem))
                 OpenMenu(selectItem);
