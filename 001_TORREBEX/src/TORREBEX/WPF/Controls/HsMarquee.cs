@@ -498,6 +498,14 @@ namespace TORREBEX.WPF.Controls
 		}
 
 		/// <summary>
+		/// 初始化 <see cref="T:Controls.HsMarquee" />类。
+		/// </summary>
+		static HsMarquee()
+		{
+			FrameworkElement.DefaultStyleKeyProperty.OverrideMetadata(typeof(HsMarquee), new FrameworkPropertyMetadata(typeof(HsMarquee)));
+		}
+
+		/// <summary>
 		/// 初始化 <see cref="T:Controls.HsMarquee" />类的新实例。
 		/// </summary>
 		public HsMarquee()
