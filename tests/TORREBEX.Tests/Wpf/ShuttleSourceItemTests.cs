@@ -1,0 +1,28 @@
+using System.Collections.Generic;
+using TORREBEX.WPF.Controls;
+using Xunit;
+
+namespace TORREBEX.Tests.Wpf
+{
+    public class ShuttleSourceItemTests
+    {
+        /// <summary>
+        /// HsShuttleBox keeps TempSource and the select-all state from these notices, so each
+        /// setting of IsChecked is announced, even when it does not change the value.
+        /// </summary>
+        [Fact]
+        public void Setting_IsChecked_announces_it_every_time()
+        {
+            var item = new ShuttleSourceItem { Data = "甲" };
+            var changed = new List<string>();
+            item.PropertyChanged += (s, e) => changed.Add(e.PropertyName);
+
+            item.IsChecked = true;
+            item.IsChecked = true;
+            item.IsChecked = false;
+
+            Assert.False(item.IsChecked);
+            Assert.Equal(new[] { "IsChecked", "IsChecked", "IsChecked" }, changed);
+        }
+    }
+}
