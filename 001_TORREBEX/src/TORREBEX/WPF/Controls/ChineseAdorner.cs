@@ -80,7 +80,7 @@ namespace TORREBEX.WPF.Controls
             // The caption is placed at the right edge of the control's root grid, with its top at
             // the control's bottom edge. It is sized to the text block's own measured size, not to
             // finalSize.
-            _textBlock.Arrange(new Rect(_adorned.GetRootGrid().ActualWidth, _adorned.ActualHeight, _textBlock.ActualWidth, _textBlock.ActualHeight));
+            _textBlock.Arrange(new Rect(_adorned.GetRootGrid().ActualWidth, _adorned.ActualHeight, _textBlock.DesiredSize.Width, _textBlock.DesiredSize.Height));
 
             return base.ArrangeOverride(finalSize);
         }

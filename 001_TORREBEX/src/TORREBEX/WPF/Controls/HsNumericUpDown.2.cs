@@ -264,7 +264,7 @@ namespace TORREBEX.WPF.Controls
         /// 依赖属性:区域文化信息
         /// </summary>
         public static readonly DependencyProperty CultureProperty =
-                    DependencyProperty.Register("Culture", typeof(CultureInfo), typeof(HsNumericUpDown), new PropertyMetadata(null, new PropertyChangedCallback(Callbacks.Instance.OnValuePropertyChanged)));
+                    DependencyProperty.Register("Culture", typeof(CultureInfo), typeof(HsNumericUpDown), new PropertyMetadata(null, new PropertyChangedCallback((o, e) => { HsNumericUpDown c = (HsNumericUpDown)o; c.OnValueChanged(c.Value, c.Value); })));
 
         /// <summary>
         /// 依赖属性:仅在获得焦点时全选文本
@@ -561,7 +561,7 @@ namespace TORREBEX.WPF.Controls
         /// </summary>
         public static readonly DependencyProperty OriginalValueProperty = HsTextBox.OriginalValueProperty.AddOwner(typeof(HsNumericUpDown),
             new FrameworkPropertyMetadata(default(decimal?), FrameworkPropertyMetadataOptions.Inherits,
-                new PropertyChangedCallback(OriginalValueChanged)));
+                new PropertyChangedCallback(OnCompareValueChanged)));
 
         /// <summary>
         /// 依赖属性:单位文本配置数据源
@@ -588,7 +588,7 @@ namespace TORREBEX.WPF.Controls
         /// 依赖属性:控件是否触发过获得焦点状态
         /// </summary>
         public static readonly DependencyProperty IsGotFocusedProperty =
-            DependencyProperty.Register("IsGotFocused", typeof(bool), typeof(HsNumericUpDown), new PropertyMetadata(null));
+            DependencyProperty.Register("IsGotFocused", typeof(bool), typeof(HsNumericUpDown), new PropertyMetadata(false));
 
 
         /// <summary>
@@ -725,7 +725,7 @@ namespace TORREBEX.WPF.Controls
             // Like the GotFocus class handler, this runs for every instance ahead of instance
             // handlers. It also sees LostFocus raised by elements inside the template, because the
             // event bubbles up to the control.
-            EventManager.RegisterClassHandler(typeof(HsNumericUpDown), LostFocusEvent, new RoutedEventHandler(OnHsNumericalUpdownLostfocus));
+            EventManager.RegisterClassHandler(typeof(HsNumericUpDown), LostFocusEvent, new RoutedEventHandler(HandleLostFocus));
         }
         #endregion
 

@@ -609,5 +609,304 @@ namespace TORREBEX.WPF.Controls
             set { this.SetValue(LabelRemarkFontFamilyProperty, value); }
         }
         #endregion
+        #region IInputControl 验证
+        [Description("获取一个值，指示是否验证失败。")]
+        public bool HasValidationError
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return (bool)this.GetValue(HasValidationErrorProperty.DependencyProperty); }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            private set { this.SetValue(HasValidationErrorProperty, value); }
+        }
+        [Description("获取或设置验证失败时是否显示验证边框。")]
+        public bool ShowValidationBorder
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return (bool)this.GetValue(ShowValidationBorderProperty); }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { this.SetValue(ShowValidationBorderProperty, value); }
+        }
+        #endregion
+        #region 代码读取的属性
+        [Description("获取或设置数值。")]
+        public decimal? Value
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return (decimal?)this.GetValue(ValueProperty); }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { this.SetValue(ValueProperty, value); }
+        }
+        [Description("获取或设置数值的最小值。")]
+        public decimal Minimum
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return (decimal)this.GetValue(MinimumProperty); }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { this.SetValue(MinimumProperty, value); }
+        }
+        [Description("获取或设置数值的最大值。")]
+        public decimal Maximum
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return (decimal)this.GetValue(MaximumProperty); }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { this.SetValue(MaximumProperty, value); }
+        }
+        [Description("获取或设置数值的格式化字符串，如 0.00。")]
+        public string StringFormat
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return (string)this.GetValue(StringFormatProperty); }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { this.SetValue(StringFormatProperty, value); }
+        }
+        [Description("获取或设置小数位数。")]
+        public int DecimalCount
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return (int)this.GetValue(DecimalCountProperty); }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { this.SetValue(DecimalCountProperty, value); }
+        }
+        [Description("获取或设置一个值，指示是否按小数位数自动格式化（四舍五入）。")]
+        public bool IsSupportRounding
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return (bool)this.GetValue(IsSupportRoundingProperty); }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { this.SetValue(IsSupportRoundingProperty, value); }
+        }
+        [Description("获取或设置一个值，指示输入时是否验证数值范围。")]
+        public bool IsValidifyWhenInput
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return (bool)this.GetValue(IsValidifyWhenInputProperty); }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { this.SetValue(IsValidifyWhenInputProperty, value); }
+        }
+        [Description("获取或设置一个值，指示是否允许空值。")]
+        public bool IsAllowedNullableValue
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return (bool)this.GetValue(IsAllowedNullableValueProperty); }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { this.SetValue(IsAllowedNullableValueProperty, value); }
+        }
+        [Description("获取或设置一个值，指示超出范围时是否改为最大值或最小值。")]
+        public bool DoesChangeToMaxMin
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return (bool)this.GetValue(DoesChangeToMaxMinProperty); }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { this.SetValue(DoesChangeToMaxMinProperty, value); }
+        }
+        [Description("获取或设置一个值，指示是否支持复制粘贴。")]
+        public bool IsCanCopyPaste
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return (bool)this.GetValue(IsCanCopyPasteProperty); }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { this.SetValue(IsCanCopyPasteProperty, value); }
+        }
+        [Description("获取或设置一个值，指示控件是否获得过焦点。")]
+        public bool IsGotFocused
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return (bool)this.GetValue(IsGotFocusedProperty); }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { this.SetValue(IsGotFocusedProperty, value); }
+        }
+        [Description("获取或设置一个值，指示输入框是否只读。")]
+        public bool IsReadOnly
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return (bool)this.GetValue(IsReadOnlyProperty); }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { this.SetValue(IsReadOnlyProperty, value); }
+        }
+        [Description("获取或设置是否锁定；锁定后不能增减。")]
+        public bool IsLock
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return (bool)this.GetValue(IsLockProperty); }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { this.SetValue(IsLockProperty, value); }
+        }
+        [Description("获取或设置一个值，指示是否启用上下左右箭头键。")]
+        public bool InterceptArrowKeys
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return (bool)this.GetValue(InterceptArrowKeysProperty); }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { this.SetValue(InterceptArrowKeysProperty, value); }
+        }
+        [Description("获取或设置一个值，指示是否限制以零开头。")]
+        public bool RestrictStartWithZero
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return (bool)this.GetValue(RestrictStartWithZeroProperty); }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { this.SetValue(RestrictStartWithZeroProperty, value); }
+        }
+        [Description("获取或设置一个值，指示按住按钮时是否加速增减。")]
+        public bool Speedup
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return (bool)this.GetValue(SpeedupProperty); }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { this.SetValue(SpeedupProperty, value); }
+        }
+        [Description("获取或设置按住按钮后开始连续增减前的等待毫秒数。")]
+        public int Delay
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return (int)this.GetValue(DelayProperty); }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { this.SetValue(DelayProperty, value); }
+        }
+        [Description("获取或设置一个值，指示文本是否已不同于原始值。")]
+        public bool HasValueChanged
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return (bool)this.GetValue(HasValueChangedProperty); }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { this.SetValue(HasValueChangedProperty, value); }
+        }
+        [Description("获取或设置原始值（与输入框文本比较）。")]
+        public string OriginalValue
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return (string)this.GetValue(OriginalValueProperty); }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { this.SetValue(OriginalValueProperty, value); }
+        }
+        [Description("获取或设置增减按钮的排列方式。")]
+        public IncreaseDecreaseType IncreaseDecreaseMode
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return (IncreaseDecreaseType)this.GetValue(IncreaseDecreaseModeProperty); }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { this.SetValue(IncreaseDecreaseModeProperty, value); }
+        }
+        #endregion
+        #region 依赖属性回调
+        /// <summary>
+        /// IsLock 改变时按锁定状态刷新增减按钮的可用状态。
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private static void OnIsLockChanged(DependencyObject a, DependencyPropertyChangedEventArgs b)
+        {
+            ((HsNumericUpDown)a).ClearValueEditState();
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private static void HandleDelayChanged(DependencyObject a, DependencyPropertyChangedEventArgs b)
+        {
+            HsNumericUpDown d = (HsNumericUpDown)a;
+            d.RaiseDelayChanged();
+            d.OnDelayChanged((int)b.OldValue, (int)b.NewValue);
+        }
+
+        /// <summary>
+        /// Delay 传给 RepeatButton.Delay，不能为负数。
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private static bool IsDelayValid(object value)
+        {
+            return (int)value >= 0;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private static void HandleSpeedupChanged(DependencyObject a, DependencyPropertyChangedEventArgs b)
+        {
+            ((HsNumericUpDown)a).OnSpeedupChanged((bool)b.OldValue, (bool)b.NewValue);
+        }
+
+        /// <summary>
+        /// 与 SupportManualInput 一起决定输入框是否只读。
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private static void HandleIsReadOnlyChanged(DependencyObject a, DependencyPropertyChangedEventArgs b)
+        {
+            HsNumericUpDown c = (HsNumericUpDown)a;
+            c.SetTextBoxReadOnly((bool)b.NewValue || !c.SupportManualInput);
+        }
+
+        /// <summary>
+        /// 记下格式串中数字前后的文字（解析输入时去掉），并按新格式重新显示数值。
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private static void HandleStringFormatChanged(DependencyObject a, DependencyPropertyChangedEventArgs b)
+        {
+            HsNumericUpDown c = (HsNumericUpDown)a;
+            c.SplitValueText((string)b.NewValue);
+            c.OnValueChanged(c.Value, c.Value);
+        }
+
+        /// <summary>
+        /// StringFormat 为 null 时取空字符串。
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private static object CoerceEmptyString(DependencyObject a, object b)
+        {
+            return b ?? string.Empty;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private static void HandleValueChanged(DependencyObject a, DependencyPropertyChangedEventArgs b)
+        {
+            ((HsNumericUpDown)a).OnValueChanged((decimal?)b.OldValue, (decimal?)b.NewValue);
+        }
+
+        /// <summary>
+        /// 把数值限制在 Minimum 与 Maximum 之间；空值不变。
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private static object CoerceValueToRange(DependencyObject a, object b)
+        {
+            if (b == null)
+                return b;
+            HsNumericUpDown c = (HsNumericUpDown)a;
+            decimal value = (decimal)b;
+            if (value < c.Minimum)
+                return c.Minimum;
+            if (value > c.Maximum)
+                return c.Maximum;
+            return value;
+        }
+
+        /// <summary>
+        /// Minimum 改变后重新限制 Maximum 和 Value。
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private static void HandleMinimumChanged(DependencyObject a, DependencyPropertyChangedEventArgs b)
+        {
+            HsNumericUpDown c = (HsNumericUpDown)a;
+            c.CoerceValue(MaximumProperty);
+            c.CoerceValue(ValueProperty);
+            c.OnMinimumChanged((decimal)b.OldValue, (decimal)b.NewValue);
+        }
+
+        /// <summary>
+        /// Maximum 改变后重新限制 Value。
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private static void HandleMaximumChanged(DependencyObject a, DependencyPropertyChangedEventArgs b)
+        {
+            HsNumericUpDown c = (HsNumericUpDown)a;
+            c.CoerceValue(ValueProperty);
+            c.OnMaximumChanged((decimal)b.OldValue, (decimal)b.NewValue);
+        }
+        #endregion
+        #region 事件
+        /// <summary>
+        /// 数值改变时发生。
+        /// </summary>
+        public event RoutedPropertyChangedEventHandler<decimal?> ValueChanged
+        {
+            add { AddHandler(ValueChangedEvent, value); }
+            remove { RemoveHandler(ValueChangedEvent, value); }
+        }
+        #endregion
     }
 }

@@ -19,17 +19,19 @@ namespace TORREBEX.WPF.Controls
             base.OnApplyTemplate();
 
             this.OuterBorder = this.GetTemplateChild("textBorderOuter") as Border;
-            this.NumericDownButton = this.GetTemplateChild("PART_NumericDown") as RepeatButton;
-            this.NumericUpButton = this.GetTemplateChild("PART_NumericUp") as RepeatButton;
+            // NumericDownButton is the increasing button and NumericUpButton the decreasing one, as
+            // their handlers below and the enabling in OnValueChanged treat them.
+            this.NumericDownButton = this.GetTemplateChild("PART_NumericUp") as RepeatButton;
+            this.NumericUpButton = this.GetTemplateChild("PART_NumericDown") as RepeatButton;
             this.UpSpinButton = this.GetTemplateChild("PART_NumericRight") as RepeatButton;
-            this.iuNglahixW = this.GetTemplateChild("PART_NumericLeft") as RepeatButton;
+            this.DownSpinButton = this.GetTemplateChild("PART_NumericLeft") as RepeatButton;
             this.valueTextBox = this.GetTemplateChild("PART_TextBox") as HsTextBox;
             SetRootGrid(this.GetTemplateChild("InsideBorder") as Grid);
 
 
             // The four repeat buttons and the text box must be in the template. The border and
             // grid may be missing.
-            if (this.NumericDownButton == null || this.NumericUpButton == null || this.valueTextBox == null || this.UpSpinButton == null || this.iuNglahixW == null)
+            if (this.NumericDownButton == null || this.NumericUpButton == null || this.valueTextBox == null || this.UpSpinButton == null || this.DownSpinButton == null)
                 throw new InvalidOperationException(string.Format("{0}, {1}, {2}, {3}, {4} and {5} are required!", "PART_NumericDown", "PART_NumericUp", "PART_TextBox", "PART_NumericRight", "PART_NumericLeft"));
 
             RegisterClipboardCommands();
@@ -38,20 +40,20 @@ namespace TORREBEX.WPF.Controls
             // Buttons, keys and the wheel still go through their own checks.
             SetTextBoxReadOnly(IsReadOnly || !SupportManualInput);
 
-            NumericDownButton.Click += RepeatButtonDecrease_Click;
+            NumericDownButton.Click += OnUpButtonPreviewMouseDown;
             NumericUpButton.Click += OnDownButtonPreviewMouseDown;
             UpSpinButton.Click += OnUpRepeatButtonPreviewMouseDown;
-            iuNglahixW.Click += OnDownRepeatButtonPreviewMouseDown;
+            DownSpinButton.Click += OnDownRepeatButtonPreviewMouseDown;
 
             NumericDownButton.PreviewMouseUp += OnUpButtonMouseUp;
             NumericUpButton.PreviewMouseUp += OnDownButtonMouseUp;
             UpSpinButton.PreviewMouseUp += OnUpRepeatButtonMouseUp;
-            iuNglahixW.PreviewMouseUp += OnDownRepeatButtonMouseUp;
+            DownSpinButton.PreviewMouseUp += OnDownRepeatButtonMouseUp;
 
             NumericDownButton.LostFocus += OnUpButtonReleased;
             NumericUpButton.LostFocus += OnDownButtonReleased;
-            UpSpinButton.LostFocus += RepeatButtonLeft_LostFocus;
-            iuNglahixW.LostFocus += OnDownRepeatButtonReleased;
+            UpSpinButton.LostFocus += OnUpRepeatButtonReleased;
+            DownSpinButton.LostFocus += OnDownRepeatButtonReleased;
 
             // This pushes the current Value into the text box now that the template parts exist.
             OnValueChanged(Value, Value);
@@ -264,19 +266,19 @@ namespace TORREBEX.WPF.Controls
                 {
                     if (IsInitialized)
                     {
-                        IaugFL7mLq = 0;
+                        SpinRepeatCount = 0;
                     }
                 }
 
                 // At -1 there is no stored caret position to restore, so the selection is not
                 // changed.
-                if (LDigsZWhIf == -1)
+                if (SpinStepCount == -1)
                     return;
 
                 // The stored position is clamped to the text length so SelectionStart never goes
                 // past the end of the text.
-                if (IaugFL7mLq == 0)
-                    valueTextBox.SelectionStart = valueTextBox.Text.Length < LDigsZWhIf ? valueTextBox.Text.Length : LDigsZWhIf;
+                if (SpinRepeatCount == 0)
+                    valueTextBox.SelectionStart = valueTextBox.Text.Length < SpinStepCount ? valueTextBox.Text.Length : SpinStepCount;
                 else
                     valueTextBox.SelectionStart = valueTextBox.Text.Length;
             }
@@ -522,8 +524,7 @@ namespace TORREBEX.WPF.Controls
                     IsKeyboardInput = false;
                     break;
                 case Key.Left:
-                    // The left arrow also checks HideUpButton, the same as the right arrow.
-                    if (IncreaseDecreaseMode == IncreaseDecreaseType.LeftRight && !(HideUpDownButtons == HideUpDownButtons.HideUpButton))
+                    if (IncreaseDecreaseMode == IncreaseDecreaseType.LeftRight && !(HideUpDownButtons == HideUpDownButtons.HideDownButton))
                         if ((Value.HasValue ? Value.Value : Decimal.Zero) > Minimum && (Value.HasValue ? Value.Value - Interval : Decimal.Zero) >= Minimum)
                             ChangeValueWithSpeedUp(false);
 

@@ -22,9 +22,9 @@ namespace TORREBEX.WPF.Controls
             var culture = string.Empty;
             var format = string.Empty;
             var sf = v;
-            // Text before the first '}' becomes the first tuple item and the trimmed text after it
-            // the second; with no '}' both stay empty.
-            var l = sf.IndexOf("}", StringComparison.InvariantCultureIgnoreCase);
+            // Text before the first '{' becomes the first tuple item and the trimmed text after the
+            // first '}' the second; with no '{' both stay empty.
+            var l = sf.IndexOf("{", StringComparison.InvariantCultureIgnoreCase);
 
             // 存在数字格式化的标识
             if (l > -1)
@@ -32,7 +32,7 @@ namespace TORREBEX.WPF.Controls
                 // 获取区域性部分
                 if (l > 0)
                 {
-                    // A leading '}' gives l = 0 and leaves the culture part empty.
+                    // A leading '{' gives l = 0 and leaves the culture part empty.
                     culture = sf.Substring(0, l);
                 }
                 // 获取格式化部分
@@ -400,9 +400,9 @@ namespace TORREBEX.WPF.Controls
                 }
 
 
-                // At or below the minimum the NumericUp and DownSpin buttons are disabled and any
-                // repeating change is stopped; the event is raised only once the control is
-                // loaded.
+                // At or below the minimum the decreasing buttons (NumericUpButton, DownSpinButton)
+                // are disabled and any repeating change is stopped; the event is raised only once
+                // the control is loaded.
                 if (newValue <= Minimum)
                 {
                     if (NumericUpButton != null)

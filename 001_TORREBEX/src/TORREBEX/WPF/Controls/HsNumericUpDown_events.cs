@@ -167,18 +167,15 @@ namespace TORREBEX.WPF.Controls
                     }
                     else
                     {
-                        DecimalSeparatorFilter allowedStringCharDetail = new DecimalSeparatorFilter
-                        {
-                            equivalentCulture = GetActiveCulture()
-                        };
-                        allowedStringCharDetail.numberFormatInfo = allowedStringCharDetail.equivalentCulture.NumberFormat;
+                        CultureInfo equivalentCulture = GetActiveCulture();
+                        var allowedStringCharDetail = (equivalentCulture: equivalentCulture, numberFormatInfo: equivalentCulture.NumberFormat);
                         bool allSelected = textBox.SelectedText == textBox.Text;
 
                         // A decimal separator is accepted only if the text has none or everything
                         // is selected, and never when DisableDecimals is set.
                         if (allowedStringCharDetail.numberFormatInfo.NumberDecimalSeparator == input)
                         {
-                            if (textBox.Text.All(new Func<char, bool>(allowedStringCharDetail.IsNotDecimalSeparator)) | allSelected)
+                            if (textBox.Text.All(c => c.ToString(equivalentCulture) != allowedStringCharDetail.numberFormatInfo.NumberDecimalSeparator) | allSelected)
                             {
                                 if (!DisableDecimals)
                                 {
@@ -215,7 +212,7 @@ namespace TORREBEX.WPF.Controls
                                 }
                             }
                         }
-                        else if (input.Equals(Resources2.StringLookup.GetString(36392), StringComparison.InvariantCultureIgnoreCase) && textBox.SelectionStart > 0 && !textBox.Text.Any(new Func<char, bool>(allowedStringCharDetail.IsDecimalSeparator)))
+                        else if (input.Equals(Resources2.StringLookup.GetString(36392), StringComparison.InvariantCultureIgnoreCase) && textBox.SelectionStart > 0 && !textBox.Text.Any(c => c.ToString(equivalentCulture) == allowedStringCharDetail.numberFormatInfo.NumberDecimalSeparator))
                         {
                             e.Handled = false;
                         }
@@ -769,6 +766,15 @@ namespace TORREBEX.WPF.Controls
             MinimumCache = 100 * Interval;
             PreviousValue = Interval;
             MaximumCache = 0;
+        }
+
+        /// <summary>
+        /// 停止连续增减：松开或离开增减按钮、数值到达边界时调用，加速状态回到初始步长。
+        /// </summary>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private void StopChange()
+        {
+            CommitKeyboardChange();
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
