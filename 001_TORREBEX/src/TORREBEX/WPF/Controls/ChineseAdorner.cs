@@ -27,6 +27,7 @@ namespace TORREBEX.WPF.Controls
             // The text block is created before the type check, so the adorner still has a child to
             // return when the adorned element is not an HsNumericUpDown.
             _textBlock = new TextBlock { Foreground = Brushes.Green };
+            AddVisualChild(_textBlock);
 
             // With any other element type, no binding is set and the caption stays empty.
             _adorned = adornedElement as HsNumericUpDown;

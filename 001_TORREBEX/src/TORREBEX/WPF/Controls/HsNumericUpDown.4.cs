@@ -201,7 +201,7 @@ namespace TORREBEX.WPF.Controls
 
                     if (indexDot == -1)
                     {
-                        strValue = string.Format("0." + DecimalCount.ToString(), e.NewValue);
+                        strValue = string.Format("{0:F" + DecimalCount.ToString() + "}", e.NewValue);
                         valueTextBox.Text = strValue;
 
                         var dot = valueTextBox.Text.IndexOf('.');
@@ -209,7 +209,7 @@ namespace TORREBEX.WPF.Controls
                     }
                     else if (strValue.Length <= (indexDot + DecimalCount + 1))
                     {
-                        strValue = string.Format("0." + DecimalCount.ToString(), e.NewValue);
+                        strValue = string.Format("{0:F" + DecimalCount.ToString() + "}", e.NewValue);
                         valueTextBox.Text = strValue;
                         valueTextBox.SelectionStart = currentCaredPosition;
                     }
