@@ -792,23 +792,22 @@ namespace TORREBEX.WPF.Controls
                     {
                         if (this.PopupPanelTimePicker != null && this.PopupPanelTimePicker.Child != null)
                         {
-                            // Both the popup rectangle and the control rectangle are tested in the
-                            // popup child's coordinates; the second test compares against this
-                            // control's size but not its own position.
+                            // The popup rectangle is tested in the popup child's coordinates and
+                            // the control rectangle in the control's own.
                             Point Focus_TimePicker_Popup_Point = this.PopupPanelTimePicker.Child.PointFromScreen(mousedata.Position);
+                            Point Focus_TimePicker_Point = this.PointFromScreen(mousedata.Position);
                             Size Focus_TimePicker_Popup_Size = this.PopupPanelTimePicker.Child.RenderSize;
 
-                            // A click inside the drop-down or inside an area the size of the
-                            // control keeps it open; any other completed click closes it, which in
-                            // turn removes the hook.
+                            // A click inside the drop-down or inside the control keeps it open;
+                            // any other completed click closes it, which in turn removes the hook.
                             if ((Focus_TimePicker_Popup_Point.X <= Focus_TimePicker_Popup_Size.Width
                                 && Focus_TimePicker_Popup_Point.X >= Convert.ToDouble(0)
                                 && Focus_TimePicker_Popup_Point.Y <= Focus_TimePicker_Popup_Size.Height
                                 && Focus_TimePicker_Popup_Point.Y >= Convert.ToDouble(0))
-                                || (Focus_TimePicker_Popup_Point.X <= this.ActualWidth
-                                && Focus_TimePicker_Popup_Point.X >= Convert.ToDouble(0)
-                                && Focus_TimePicker_Popup_Point.Y <= this.ActualHeight
-                                && Focus_TimePicker_Popup_Point.Y >= Convert.ToDouble(0)))
+                                || (Focus_TimePicker_Point.X <= this.ActualWidth
+                                && Focus_TimePicker_Point.X >= Convert.ToDouble(0)
+                                && Focus_TimePicker_Point.Y <= this.ActualHeight
+                                && Focus_TimePicker_Point.Y >= Convert.ToDouble(0)))
                             { return; }
                             else this.PopupPanelTimePicker.IsOpen = false;
                         }
