@@ -756,14 +756,6 @@ namespace TORREBEX.WPF.Controls
             [MethodImpl(MethodImplOptions.NoInlining)]
             set { this.SetValue(SpeedupProperty, value); }
         }
-        [Description("获取或设置按住按钮后开始连续增减前的等待毫秒数。")]
-        public int Delay
-        {
-            [MethodImpl(MethodImplOptions.NoInlining)]
-            get { return (int)this.GetValue(DelayProperty); }
-            [MethodImpl(MethodImplOptions.NoInlining)]
-            set { this.SetValue(DelayProperty, value); }
-        }
         [Description("获取或设置一个值，指示文本是否已不同于原始值。")]
         public bool HasValueChanged
         {
