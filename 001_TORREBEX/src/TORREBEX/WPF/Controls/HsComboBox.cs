@@ -228,147 +228,83 @@ public partial class HsComboBox : ComboBox, IInputControl, ILabelControl, IItems
     /// <summary>
     /// 获取或设置 该自定义组件输入框焦点时的边框样式展示!
     /// </summary>
-    public static readonly DependencyProperty BorderFocusBrushProperty =
-          DependencyProperty.Register(
-              nameof(BorderFocusBrush),
-              typeof(Brush),
-              typeof(HsComboBox));
+    public static readonly DependencyProperty BorderFocusBrushProperty;
 
     ///<summary>
     ///获取或设置是否属于DataGrid中的CheckColumn组件了。
     ///</summary>
-    public static readonly DependencyProperty IsOnDatagridProperty =
-        DependencyProperty.Register(
-            nameof(IsOnDatagrid),
-            typeof(bool),
-            typeof(HsComboBox));
+    public static readonly DependencyProperty IsOnDatagridProperty;
 
     ///<summary>
     ///获取或设置默认选中第一项
     ///</summary>
-    public static readonly DependencyProperty DefaultSelectedFirstProperty =
-        DependencyProperty.Register(
-            nameof(DefaultSelectedFirst),
-            typeof(bool),
-            typeof(HsComboBox));
+    public static readonly DependencyProperty DefaultSelectedFirstProperty;
 
     /// <summary>
     /// 获取或设置当存在输入时，IsChecked的属性
     /// </summary>
-    public static readonly DependencyProperty IsCheckedWhenInputProperty =
-        DependencyProperty.Register(
-            nameof(IsCheckedWhenInput),
-            typeof(bool),
-            typeof(HsComboBox));
+    public static readonly DependencyProperty IsCheckedWhenInputProperty;
 
     /// <summary>
     /// 获取或设置是否展示该下拉框的验证文本框样式
     /// </summary>
-    public static readonly DependencyProperty ShowValidationBorderProperty =
-        DependencyProperty.Register(
-            nameof(ShowValidationBorder),
-            typeof(bool),
-            typeof(HsComboBox));
+    public static readonly DependencyProperty ShowValidationBorderProperty;
 
     /// <summary>
     /// 获取或设置是否是最大排序号添加
     /// </summary>
-    public static readonly DependencyProperty IsMaxSortIndexAddProperty =
-        DependencyProperty.Register(
-            nameof(IsMaxSortIndexAdd),
-            typeof(bool),
-            typeof(HsComboBox));
+    public static readonly DependencyProperty IsMaxSortIndexAddProperty;
 
     /// <summary>
     /// 获取或设置是否允许输入超出数据源范围的文本
     /// </summary>
-    public static readonly DependencyProperty IsInputOutOfItemsSourceProperty =
-        DependencyProperty.Register(
-            nameof(IsInputOutOfItemsSource),
-            typeof(bool),
-            typeof(HsComboBox));
+    public static readonly DependencyProperty IsInputOutOfItemsSourceProperty;
 
     /// <summary>
     /// 获取或设置该自定义组件边框阴影颜色
     /// </summary>
-    public static readonly DependencyProperty BorderDropShadowColorProperty =
-        DependencyProperty.Register(
-            nameof(BorderDropShadowColor),
-            typeof(Color),
-            typeof(HsComboBox));
+    public static readonly DependencyProperty BorderDropShadowColorProperty;
 
     /// <summary>
     /// 获取或设置全选CheckBox背景色
     /// </summary>
-    public static readonly DependencyProperty CheckAllBackgroundColorProperty =
-        DependencyProperty.Register(
-            nameof(CheckAllBackgroundColor),
-             typeof(Brush),
-             typeof(HsComboBox));
+    public static readonly DependencyProperty CheckAllBackgroundColorProperty;
 
     /// <summary>
     /// 获取或设置该自定义组件鼠标悬浮时的边框样式展示!
     /// </summary>
-    public static readonly DependencyProperty BorderMouseOverBrushProperty =
-          DependencyProperty.Register(
-              nameof(BorderMouseOverBrush),
-              typeof(Brush),
-              typeof(HsComboBox));
+    public static readonly DependencyProperty BorderMouseOverBrushProperty;
 
     /// <summary>
     /// 获取或设置该自定义组件背景阴影是否显示
     /// </summary>
-    public static readonly DependencyProperty BorderShadowVisibilityProperty =
-        DependencyProperty.Register(
-            nameof(BorderShadowVisibility),
-            typeof(Visibility),
-            typeof(HsComboBox));
+    public static readonly DependencyProperty BorderShadowVisibilityProperty;
 
 
     /// <summary>
     /// 获取或设置组件是否锁定状态
     /// </summary>
-    public static readonly DependencyProperty IsLockProperty =
-        DependencyProperty.Register(
-            nameof(IsLock),
-            typeof(bool),
-            typeof(HsComboBox));
+    public static readonly DependencyProperty IsLockProperty;
 
     /// <summary>
     /// 获取或设置是否检查验证
     /// </summary>
-    public static readonly DependencyProperty IsStartValidationProperty =
-        DependencyProperty.Register(
-            nameof(IsStartValidation),
-            typeof(bool),
-            typeof(HsComboBox));
+    public static readonly DependencyProperty IsStartValidationProperty;
 
     /// <summary>
     /// 获取或设置锁定按钮的可见性
     /// </summary>
-    public static readonly DependencyProperty LockButtonVisibilityProperty =
-        DependencyProperty.Register(
-            nameof(LockButtonVisibility),
-            typeof(Visibility),
-            typeof(HsComboBox));
+    public static readonly DependencyProperty LockButtonVisibilityProperty;
 
     /// <summary>
     /// This gives the alignment of the buttons inside the control.
     /// </summary>
-    public static readonly DependencyProperty ButtonsAlignmentProperty = 
-        DependencyProperty.Register(
-            nameof(ButtonsAlignment), 
-            typeof(ButtonsAlignment),
-            typeof(HsComboBox));
+    public static readonly DependencyProperty ButtonsAlignmentProperty;
 
     /// <summary>
     /// 获取或设置当文本框无内容时文本框的水印文字。
     /// </summary>
-    public static readonly DependencyProperty WatermarkProperty =
-        DependencyProperty.Register(
-            nameof(Watermark),
-            typeof(string),
-            typeof(HsComboBox));
+    public static readonly DependencyProperty WatermarkProperty;
 
     /// <summary>
     /// 获取或设置文本框的水印文字大小。
@@ -376,200 +312,113 @@ public partial class HsComboBox : ComboBox, IInputControl, ILabelControl, IItems
     [Description("获取或设置文本框的水印文字大小。")]
     [Browsable(true)]
     [EditorBrowsable(EditorBrowsableState.Advanced)]
-    public static readonly DependencyProperty WatermarkSizeProperty =
-        System.Windows.DependencyProperty.Register(
-            nameof(WatermarkSize),
-            typeof(double),
-            typeof(HsComboBox),
-            new System.Windows.PropertyMetadata(12d));
+    public static readonly DependencyProperty WatermarkSizeProperty;
 
     /// <summary>
     /// 获取或设置文本框的水印文字颜色。
     /// </summary>
-    public static readonly DependencyProperty WatermarkBrushProperty = TextBoxAttach.WatermarkBrushProperty.AddOwner(typeof(HsComboBox));
+    public static readonly DependencyProperty WatermarkBrushProperty;
 
     /// <summary>
     /// 获取或设置该自定义组件输入验证的规则定义...其实单独自定义的规则也可以被统一识别的！
     /// </summary>
-    public static readonly DependencyProperty ValidationRulesProperty =
-        DependencyProperty.Register(
-            nameof(ValidationRules),
-            typeof(string),
-            typeof(HsComboBox));
+    public static readonly DependencyProperty ValidationRulesProperty;
 
     /// <summary>
     /// 获取或设置该自定义组件输入验证的触发方式
     /// </summary>
-    public static readonly DependencyProperty ValidationTriggerProperty =
-        DependencyProperty.Register(
-            nameof(ValidationTrigger),
-            typeof(TORREBEX.WPF.Controls.Utils.Common.ValidationTrigger),
-            typeof(HsComboBox));
+    public static readonly DependencyProperty ValidationTriggerProperty;
 
     /// <summary>
     /// 获得或设置自定义规则验证的正则表达式
     /// </summary>
-    public static readonly DependencyProperty ValidationRegularProperty =
-        DependencyProperty.Register(
-            nameof(ValidationRegular),
-            typeof(string),
-            typeof(HsComboBox));
+    public static readonly DependencyProperty ValidationRegularProperty;
 
     ///<summary>
     ///获取自定义控件是否有验证错误
     ///</summary>
-    public static readonly DependencyPropertyKey HasValidationErrorProperty =
-        DependencyProperty.RegisterReadOnly(
-            nameof(HasValidationError),
-            typeof(bool), typeof(HsComboBox),
-            new FrameworkPropertyMetadata(default(bool)));
+    public static readonly DependencyPropertyKey HasValidationErrorProperty;
 
     /// <summary>
     /// 根据方位设置该自定义组件的验证提示消息
     /// </summary>
-    public static readonly DependencyProperty ValidationPlacementModeProperty =
-        DependencyProperty.Register(
-            nameof(ValidationPlacementMode),
-            typeof(PlacementMode),
-            typeof(HsComboBox),
-            new PropertyMetadata(PlacementMode.Right));
+    public static readonly DependencyProperty ValidationPlacementModeProperty;
 
     /// <summary>
     /// 设置输入光标的颜色
     /// </summary>
-    public static readonly DependencyProperty CaretBrushProperty =
-        DependencyProperty.Register(
-            nameof(CaretBrush),
-            typeof(Brush),
-            typeof(HsComboBox));
+    public static readonly DependencyProperty CaretBrushProperty;
 
     ///<summary>
     ///获取或设置标签内容-文本
     ///</summary>
-    public static readonly DependencyProperty LabelContentProperty =
-        DependencyProperty.Register(
-            nameof(LabelContent),
-            typeof(object),
-            typeof(HsComboBox));
+    public static readonly DependencyProperty LabelContentProperty;
 
     /// <summary>
     /// 设置该组件宽度
     /// </summary>
-    public static readonly DependencyProperty HostWidthProperty =
-        DependencyProperty.Register(
-            nameof(HostWidth),
-            typeof(double),
-            typeof(HsComboBox));
+    public static readonly DependencyProperty HostWidthProperty;
 
     /// <summary>
     /// 设置该组件高度
     /// </summary>
-    public static readonly DependencyProperty HostHeightProperty =
-        DependencyProperty.Register(
-            nameof(HostHeight),
-            typeof(double),
-            typeof(HsComboBox));
+    public static readonly DependencyProperty HostHeightProperty;
 
 
     /// <summary>
     /// 获取或设置标签容器的大小-因为每个标签内容长度不一致，因此，需要获取标签的容器宽度以适应调整各个组件的尺寸大小。
     /// </summary>
-    public static readonly DependencyProperty LabelContainerWidthProperty =
-        DependencyProperty.Register(
-            nameof(LabelContainerWidth),
-            typeof(double?),
-            typeof(HsComboBox));
+    public static readonly DependencyProperty LabelContainerWidthProperty;
 
     /// <summary>
     /// 获取或设置该自定义组件标签文本颜色的属性
     /// </summary>
-    public static readonly DependencyProperty LabelFontBrushProperty =
-        DependencyProperty.Register(
-            nameof(LabelFontBrush),
-            typeof(Brush),
-            typeof(HsComboBox));
+    public static readonly DependencyProperty LabelFontBrushProperty;
 
     /// <summary>
     /// 获取或设置该自定义组件标签水平对齐方式的属性
     /// </summary>
-    public static readonly DependencyProperty LabelHorizontalAlignmentProperty =
-        DependencyProperty.Register(
-            nameof(LabelHorizontalAlignment),
-            typeof(HorizontalAlignment),
-            typeof(HsComboBox));
+    public static readonly DependencyProperty LabelHorizontalAlignmentProperty;
 
     /// <summary>
     /// 获取或设置该自定义组件标签垂直对齐方式的属性
     /// </summary>
-    public static readonly DependencyProperty LabelVerticalAlignmentProperty =
-        DependencyProperty.Register(
-            nameof(LabelVerticalAlignment),
-            typeof(VerticalAlignment),
-            typeof(HsComboBox));
+    public static readonly DependencyProperty LabelVerticalAlignmentProperty;
 
     /// <summary>
     /// 获取或设置该自定义组件标签文本大小的属性
     /// </summary>
-    public static readonly DependencyProperty LabelFontSizeProperty =
-        DependencyProperty.Register(
-            nameof(LabelFontSize),
-            typeof(double),
-            typeof(HsComboBox),
-            new(default(double)));
+    public static readonly DependencyProperty LabelFontSizeProperty;
 
     /// <summary>
     /// 获取或设置该自定义组件标签内容的边距
     /// </summary>
-    public static readonly DependencyProperty LabelContentMarginProperty =
-        DependencyProperty.Register(
-            nameof(LabelContentMargin),
-            typeof(Thickness),
-            typeof(HsComboBox));
+    public static readonly DependencyProperty LabelContentMarginProperty;
 
     /// <summary>
     /// 获取或设置该组件的选中的选项的背景画刷
     /// </summary>
-    public static readonly DependencyProperty ItemSelectedBackgroundBrushProperty =
-        DependencyProperty.Register(
-            nameof(ItemSelectedBackgroundBrush),
-            typeof(Brush),
-            typeof(HsComboBox));
+    public static readonly DependencyProperty ItemSelectedBackgroundBrushProperty;
 
     /// <summary>
     /// 获取或设置该组件的鼠标悬浮的所在选项的背景画刷
     /// </summary>
-    public static readonly DependencyProperty ItemMouseOverBackgroundBrushProperty =
-        DependencyProperty.Register(
-            nameof(ItemMouseOverBackgroundBrush),
-            typeof(Brush),
-            typeof(HsComboBox));
+    public static readonly DependencyProperty ItemMouseOverBackgroundBrushProperty;
 
     /// <summary>
     /// 获取启用 可检查CheckLabel的模式 者 可检查DataGrid中的CheckLabel的模式
     /// </summary>
-    public static readonly DependencyProperty EnableCheckLabelModelProperty =
-        DependencyProperty.Register(
-            nameof(EnableCheckLabelModel),
-            typeof(bool),
-            typeof(HsComboBox));
+    public static readonly DependencyProperty EnableCheckLabelModelProperty;
 
     /// <summary>
     /// 获取或设置组件绑定数据源
     /// </summary>
-    public static readonly new DependencyProperty ItemsSourceProperty =
-        DependencyProperty.Register(
-            nameof(ItemsSource),
-            typeof(IEnumerable),
-            typeof(HsComboBox));
+    public static readonly new DependencyProperty ItemsSourceProperty;
 
     /// <summary>
     /// 获取或设置选择模式
     /// </summary>
-    public static readonly DependencyProperty SelectionModelProperty =
-        DependencyProperty.Register(
-            nameof(SelectionModel),
-            typeof(EnumSelectionModel),
-            typeof(HsComboBox));
+    public static readonly DependencyProperty SelectionModelProperty;
 
     /// <summary>
     /// 是否为多选模式
@@ -750,850 +599,466 @@ public partial class HsComboBox : ComboBox, IInputControl, ILabelControl, IItems
     /// <summary>
     ///设置  / 获取 单选的搜索数据源的数据列名
     /// </summary>
-    public static readonly DependencyProperty DisplayColumnNamesProperty =
-        DependencyProperty.Register(
-            nameof(DisplayColumnNames),
-            typeof(string),
-            typeof(HsComboBox));
+    public static readonly DependencyProperty DisplayColumnNamesProperty;
 
     /// <summary>
     /// 设置  / 获取 选中项合并后主键查找对应选项的主键属性名
     /// </summary>
-    public static readonly DependencyProperty KeyProperty =
-        DependencyProperty.Register(
-            nameof(Key),
-            typeof(string),
-            typeof(HsComboBox));
+    public static readonly DependencyProperty KeyProperty;
 
     /// <summary>
     /// 设置多选的分隔符
     /// </summary>
-    public static readonly DependencyProperty SplitMarkProperty =
-        DependencyProperty.Register(
-            nameof(SplitMark),
-            typeof(char),
-            typeof(HsComboBox));
+    public static readonly DependencyProperty SplitMarkProperty;
 
     /// <summary>
     /// 编辑模式/只读模式之——加载下拉框搜索可编辑状态的文本框
     /// </summary>
-    public static readonly DependencyProperty EditableTextBoxStyleProperty =
-        DependencyProperty.Register(
-            nameof(EditableTextBoxStyle),
-                    typeof(string),
-            typeof(HsComboBox));
+    public static readonly DependencyProperty EditableTextBoxStyleProperty;
 
     /// <summary>
     /// 编辑模式/只读模式之——切换匹配搜索方式
     /// </summary>
-    public static readonly DependencyProperty TextSearchModelProperty =
-        DependencyProperty.Register(
-            nameof(TextSearchModel),
-            typeof(EnumMatchBehavior),
-            typeof(HsComboBox));
+    public static readonly DependencyProperty TextSearchModelProperty;
 
     /// <summary>
     /// 自定义选项模式下的文本 
     /// </summary>
-    public static readonly DependencyProperty InnerTextProperty =
-        DependencyProperty.Register(
-            nameof(InnerText),
-            typeof(string),
-            typeof(HsComboBox));
+    public static readonly DependencyProperty InnerTextProperty;
 
     /// <summary>
     /// 获取当前键盘的活动语言状态-基于IMM32输入法编辑器的方式
     /// </summary>
-    public static readonly DependencyProperty CurrentLanguageProperty =
-        DependencyProperty.Register(
-            nameof(CurrentLanguage),
-            typeof(InternationalLanguage),
-            typeof(HsComboBox));
+    public static readonly DependencyProperty CurrentLanguageProperty;
 
     /// <summary>
     /// 获取或设置组件的值
     /// </summary>
-    public static readonly DependencyProperty CheckedItemsProperty =
-        DependencyProperty.Register(
-            nameof(CheckedItems),
-            typeof(IEnumerable),
-            typeof(HsComboBox));
+    public static readonly DependencyProperty CheckedItemsProperty;
 
     /// <summary>
     /// Key值获取选项的集合
     /// </summary>
-    public static readonly DependencyProperty CheckedItemProperty =
-        DependencyProperty.Register(
-            nameof(CheckedItem),
-            typeof(IEnumerable),
-            typeof(HsComboBox));
+    public static readonly DependencyProperty CheckedItemProperty;
 
     /// <summary>
     /// 获取或设置该组件下拉按钮背景色
     /// </summary>
-    public static readonly DependencyProperty ToggleBtnBackgroundProperty =
-        DependencyProperty.Register(
-            nameof(ToggleBtnBackground),
-            typeof(Brush),
-            typeof(HsComboBox));
+    public static readonly DependencyProperty ToggleBtnBackgroundProperty;
 
     /// <summary>
     /// 获取或设置该组件下拉按钮鼠标悬浮时的背景色
     /// </summary>
-    public static readonly DependencyProperty ToggleBtnMouseOverBackgroundProperty =
-        DependencyProperty.Register(
-            nameof(ToggleBtnMouseOverBackground),
-            typeof(Brush),
-            typeof(HsComboBox));
+    public static readonly DependencyProperty ToggleBtnMouseOverBackgroundProperty;
 
     /// <summary>
     /// 获取或设置该组件下拉按钮按下时的背景色
     /// </summary>
-    public static readonly DependencyProperty ToggleBtnPressedBackgroundProperty =
-        DependencyProperty.Register(
-            nameof(ToggleBtnPressedBackground),
-            typeof(Brush),
-            typeof(HsComboBox));
+    public static readonly DependencyProperty ToggleBtnPressedBackgroundProperty;
 
     /// <summary>
     /// 获取或设置该组件下拉按钮字体颜色
     /// </summary>
-    public static readonly DependencyProperty ToggleBtnForegroundProperty =
-        DependencyProperty.Register(
-            nameof(ToggleBtnForeground),
-            typeof(Brush),
-            typeof(HsComboBox));
+    public static readonly DependencyProperty ToggleBtnForegroundProperty;
 
     /// <summary>
     /// 获取或设置该组件下拉按钮鼠标悬浮时的字体颜色
     /// </summary>
-    public static readonly DependencyProperty ToggleBtnMouseOverForegroundProperty =
-        DependencyProperty.Register(
-            nameof(ToggleBtnMouseOverForeground),
-            typeof(Brush),
-            typeof(HsComboBox));
+    public static readonly DependencyProperty ToggleBtnMouseOverForegroundProperty;
 
     /// <summary>
     /// 获取或设置该组件下拉按钮按下时的字体颜色
     /// </summary>
-    public static readonly DependencyProperty ToggleBtnPressedForegroundProperty =
-        DependencyProperty.Register(
-            nameof(ToggleBtnPressedForeground),
-            typeof(Brush),
-            typeof(HsComboBox));
+    public static readonly DependencyProperty ToggleBtnPressedForegroundProperty;
 
     /// <summary>
     /// 获取或设置该组件下拉按钮禁用时的字体颜色
     /// </summary>
-    public static readonly DependencyProperty ToggleBtnDisabledForegroundProperty =
-        DependencyProperty.Register(
-            nameof(ToggleBtnDisabledForeground),
-            typeof(Brush),
-            typeof(HsComboBox));
+    public static readonly DependencyProperty ToggleBtnDisabledForegroundProperty;
 
     /// <summary>
     /// 获取或设置该组件选项选中时的字体颜色 
     /// </summary>
-    public static readonly DependencyProperty ItemSelectedForegroundProperty =
-        DependencyProperty.Register(
-            nameof(ItemSelectedForeground),
-            typeof(Brush),
-            typeof(HsComboBox));
+    public static readonly DependencyProperty ItemSelectedForegroundProperty;
 
     /// <summary>
     /// 获取或设置该自定义组件选项鼠标悬浮时的字体颜色
     /// </summary>
-    public static readonly DependencyProperty ItemMouseOverForegroundProperty =
-        DependencyProperty.Register(
-            nameof(ItemMouseOverForeground),
-            typeof(Brush),
-            typeof(HsComboBox));
+    public static readonly DependencyProperty ItemMouseOverForegroundProperty;
 
     /// <summary>
     /// 获取或设置该自定义组件下拉框的背景色
     /// </summary>
-    public static readonly DependencyProperty DropBackgroundProperty =
-        DependencyProperty.Register(
-            nameof(DropBackground),
-            typeof(Brush),
-            typeof(HsComboBox));
+    public static readonly DependencyProperty DropBackgroundProperty;
 
     /// <summary>
     /// 获取或设置是否展示单击打开下拉框和关闭下拉框的按钮
     /// </summary>
-    public static readonly DependencyProperty ToggleButtonVisibilityProperty =
-        DependencyProperty.Register(
-            nameof(ToggleButtonVisibility),
-            typeof(Visibility),
-            typeof(HsComboBox));
+    public static readonly DependencyProperty ToggleButtonVisibilityProperty;
 
     /// <summary>
     /// 获取或设置图标数据
     /// </summary>
-    public static readonly DependencyProperty IconResourceKeyProperty =
-        DependencyProperty.Register(
-                nameof(IconResourceKey),
-                typeof(string),
-                typeof(HsComboBox),
-                new FrameworkPropertyMetadata(String.Empty));
+    public static readonly DependencyProperty IconResourceKeyProperty;
 
     /// <summary>
     /// 获取或设置图标的边距
     /// </summary>
-    public static readonly DependencyProperty IconMarginProperty =
-        DependencyProperty.Register(
-                nameof(IconMargin),
-                typeof(Thickness),
-                typeof(HsComboBox),
-                new PropertyMetadata(new Thickness(0, 0, 3, 0)));
+    public static readonly DependencyProperty IconMarginProperty;
     /// <summary>
     /// 获取或设置图标的颜色
     /// </summary>
-    public static readonly DependencyProperty IconBrushProperty =
-        DependencyProperty.Register(
-                nameof(IconBrush),
-                typeof(Brush),
-                typeof(HsComboBox));
+    public static readonly DependencyProperty IconBrushProperty;
 
     /// <summary>
     /// 获取或设置图标的宽
     /// </summary>
-    public static readonly DependencyProperty IconWidthProperty =
-        DependencyProperty.Register(
-                nameof(IconWidth),
-                typeof(double),
-                typeof(HsComboBox));
+    public static readonly DependencyProperty IconWidthProperty;
 
     /// <summary>
     /// 获取或设置图标的高
     /// </summary>
-    public static readonly DependencyProperty IconHeightProperty =
-        DependencyProperty.Register(
-                nameof(IconHeight),
-                typeof(double),
-                typeof(HsComboBox));
+    public static readonly DependencyProperty IconHeightProperty;
 
     /// <summary>
     /// 获取或设置各列的宽度
     /// </summary>
-    public static readonly DependencyProperty ColumnWidthsProperty =
-        DependencyProperty.Register(
-            nameof(ColumnWidths),
-            typeof(string),
-            typeof(HsComboBox));
+    public static readonly DependencyProperty ColumnWidthsProperty;
 
     ///<summary>
     /// 设置下拉框边框的圆角度数
     ///</summary>
-    public static readonly DependencyProperty CornerRadiusProperty =
-        DependencyProperty.Register(
-            nameof(CornerRadius),
-            typeof(CornerRadius),
-            typeof(HsComboBox),
-            new FrameworkPropertyMetadata(default(CornerRadius)));
+    public static readonly DependencyProperty CornerRadiusProperty;
 
     /// <summary>
     /// 获取或设置是否虚拟化
     /// </summary>
-    public static readonly DependencyProperty IsVirtualizationedProperty =
-        DependencyProperty.Register(
-            nameof(IsVirtualizationed),
-            typeof(bool),
-            typeof(HsComboBox));
+    public static readonly DependencyProperty IsVirtualizationedProperty;
 
     /// <summary>
     /// 获取或设置是否按回车打开建议框
     /// </summary>
-    public static readonly DependencyProperty IsEnterDropDownOpenProperty =
-        DependencyProperty.Register(
-            nameof(IsEnterDropDownOpen),
-            typeof(bool),
-            typeof(HsComboBox));
+    public static readonly DependencyProperty IsEnterDropDownOpenProperty;
 
     /// <summary>
     /// 获取或设置是否允许不按ESC或RETURN关闭建议框，（默认为按ESC和RETURN后关闭建议框）
     /// </summary>
-    public static readonly DependencyProperty IsEnterDropDownCloseProperty =
-        DependencyProperty.Register(
-            nameof(IsEnterDropDownClose),
-            typeof(bool),
-            typeof(HsComboBox));
+    public static readonly DependencyProperty IsEnterDropDownCloseProperty;
 
     /// <summary>
     /// 获取或设置是否锁定鼠标滑动关闭建议框 以及聚焦关闭建议框
     /// </summary>
-    public static readonly DependencyProperty IsLockDropDownOpenProperty =
-        DependencyProperty.Register(
-            nameof(IsLockDropDownOpen),
-            typeof(bool),
-            typeof(HsComboBox));
+    public static readonly DependencyProperty IsLockDropDownOpenProperty;
 
     /// <summary>
     /// 设置选项项的外边距
     /// </summary>
-    public static readonly DependencyProperty ItemMarginProperty =
-        DependencyProperty.Register(
-            nameof(ItemMargin),
-            typeof(Thickness),
-            typeof(HsComboBox));
+    public static readonly DependencyProperty ItemMarginProperty;
 
     /// <summary>
     /// 设置该组件是否需要切换中英文输入法
     /// </summary>
-    public static readonly DependencyProperty EnableInputMethodProperty =
-        DependencyProperty.Register(
-            nameof(EnableInputMethod),
-            typeof(bool),
-            typeof(HsComboBox));
+    public static readonly DependencyProperty EnableInputMethodProperty;
 
     /// <summary>
     /// 设置单选模式下，是否可以支持模糊搜索 和 精准搜索匹配
     /// </summary>
-    public static readonly DependencyProperty CanFuzzyMatchProperty =
-        DependencyProperty.Register(
-            nameof(CanFuzzyMatch),
-            typeof(bool),
-            typeof(HsComboBox));
+    public static readonly DependencyProperty CanFuzzyMatchProperty;
 
     /// <summary>
     /// 设置搜索时是否使用多核CPU处理数据
     /// </summary>
-    public static readonly DependencyProperty IsUseParallelLinqProperty =
-        DependencyProperty.Register(
-            nameof(IsUseParallelLinq),
-            typeof(bool),
-            typeof(HsComboBox));
+    public static readonly DependencyProperty IsUseParallelLinqProperty;
 
     /// <summary>
     /// 设置是否支持全选
     /// </summary>
-    public static readonly DependencyProperty CanSelectAllProperty =
-        DependencyProperty.Register(
-            nameof(CanSelectAll),
-            typeof(bool),
-            typeof(HsComboBox));
+    public static readonly DependencyProperty CanSelectAllProperty;
 
     /// <summary>
     /// 设置CheckBox的样式
     /// </summary>
-    public static readonly DependencyProperty CheckBoxStyleProperty =
-        DependencyProperty.Register(
-            nameof(CheckBoxStyle),
-            typeof(HsCheckBox),
-            typeof(HsComboBox));
+    public static readonly DependencyProperty CheckBoxStyleProperty;
 
     /// <summary>
     /// 设置是否支持自定义ToolTip
     /// </summary>
-    public static readonly DependencyProperty IsShowToolTipProperty =
-        DependencyProperty.Register(
-            nameof(IsShowToolTip),
-            typeof(bool),
-            typeof(HsComboBox));
+    public static readonly DependencyProperty IsShowToolTipProperty;
 
     /// <summary>
     /// 设置选项是否回顶部
     /// </summary>
-    public static readonly DependencyProperty IsScrollerToTopProperty =
-        DependencyProperty.Register(
-            nameof(IsScrollerToTop),
-            typeof(bool),
-            typeof(HsComboBox));
+    public static readonly DependencyProperty IsScrollerToTopProperty;
 
     /// <summary>
     /// 设置光标位置，true光标左侧，false是光标右侧
     /// </summary>
-    public static readonly DependencyProperty IsCaretLeftProperty =
-        DependencyProperty.Register(
-            nameof(IsCaretLeft),
-            typeof(bool),
-            typeof(HsComboBox));
+    public static readonly DependencyProperty IsCaretLeftProperty;
 
     /// <summary>
     /// 设置选项垂直滚动到顶部
     /// </summary>
-    public static readonly DependencyProperty IsScrollToHomeProperty =
-        DependencyProperty.Register(
-            nameof(IsScrollToHome),
-            typeof(bool),
-            typeof(HsComboBox));
+    public static readonly DependencyProperty IsScrollToHomeProperty;
 
     /// <summary>
     /// 设置光标位置，true为自动模式（左匹配时，光标始终在左侧），false为手动模式
     /// </summary>
-    public static readonly DependencyProperty IsCaretAutoChangedProperty =
-        DependencyProperty.Register(
-            nameof(IsCaretAutoChanged),
-            typeof(bool),
-            typeof(HsComboBox));
+    public static readonly DependencyProperty IsCaretAutoChangedProperty;
 
     /// <summary>
     /// 设置搜索文本框的最大长度，超出则不予搜索，数据量大时性能优化用
     /// </summary>
-    public static readonly DependencyProperty TextMaxLenthProperty =
-        DependencyProperty.Register(
-            nameof(TextMaxLenth),
-            typeof(double),
-            typeof(HsComboBox));
+    public static readonly DependencyProperty TextMaxLenthProperty;
 
     /// <summary>
     /// 设置弹框的宽度是否自适应
     /// </summary>
-    public static readonly DependencyProperty IsDropDownWidthAutoProperty =
-        DependencyProperty.Register(
-            nameof(IsDropDownWidthAuto),
-            typeof(bool),
-            typeof(HsComboBox));
+    public static readonly DependencyProperty IsDropDownWidthAutoProperty;
 
     /// <summary>
     /// 设置是否支持左右方向快捷键选择建议框的选项
     /// </summary>
-    public static readonly DependencyProperty IsLeftRightCheckedProperty =
-        DependencyProperty.Register(
-            nameof(IsLeftRightChecked),
-            typeof(bool),
-            typeof(HsComboBox));
+    public static readonly DependencyProperty IsLeftRightCheckedProperty;
 
     /// <summary>
     /// 设置是否需要恢复以前选中的历史选项
     /// </summary>
-    public static readonly DependencyProperty DoesRestoreCheckedItemProperty =
-        DependencyProperty.Register(
-            nameof(DoesRestoreCheckedItem),
-            typeof(bool),
-            typeof(HsComboBox));
+    public static readonly DependencyProperty DoesRestoreCheckedItemProperty;
 
     /// <summary>
     /// 设置是否需要右方按钮清空搜索文本框的内容
     /// </summary>
-    public static readonly DependencyProperty EnableRemoveItemProperty =
-        DependencyProperty.Register(
-            nameof(EnableRemoveItem),
-            typeof(bool),
-            typeof(HsComboBox));
+    public static readonly DependencyProperty EnableRemoveItemProperty;
 
     /// <summary>
     /// 设置Label文本是否自动裁剪
     /// </summary>
-    public static readonly DependencyProperty LabelTextTrimmingProperty =
-        DependencyProperty.Register(
-            nameof(LabelTextTrimming),
-            typeof(TextTrimming),
-            typeof(HsComboBox));
+    public static readonly DependencyProperty LabelTextTrimmingProperty;
 
     /// <summary>
     /// 设置下拉选项按钮箭头样式
     /// </summary>
-    public static readonly DependencyProperty BtnArrowContentTemplateProperty =
-        DependencyProperty.Register(
-            nameof(BtnArrowContentTemplate),
-            typeof(DataTemplate),
-            typeof(HsComboBox));
+    public static readonly DependencyProperty BtnArrowContentTemplateProperty;
 
     /// <summary>
     /// 默认全选CheckBox的属性
     /// </summary>
-    public static readonly DependencyProperty IsSelectAllProperty =
-        DependencyProperty.Register(
-            nameof(IsSelectAll),
-            typeof(bool),
-            typeof(HsComboBox));
+    public static readonly DependencyProperty IsSelectAllProperty;
 
     /// <summary>
     /// 筛选时全选CheckBox的属性
     /// </summary>
-    public static readonly DependencyProperty IsSelectAllFliterProperty =
-        DependencyProperty.Register(
-            nameof(IsSelectAllFliter),
-            typeof(bool),
-            typeof(HsComboBox));
+    public static readonly DependencyProperty IsSelectAllFliterProperty;
 
     /// <summary>
     /// 减号
     /// </summary>
-    public static readonly DependencyProperty DeleteIconResourceKeyProperty =
-        DependencyProperty.Register(
-            nameof(DeleteIconResourceKey),
-            typeof(string),
-            typeof(HsComboBox),
-            new FrameworkPropertyMetadata(String.Empty));
+    public static readonly DependencyProperty DeleteIconResourceKeyProperty;
 
     /// <summary>
     /// 设置Label的内容备注
     /// </summary>
-    public static readonly DependencyProperty LabelRemarkProperty =
-        DependencyProperty.Register(
-            nameof(LabelRemark),
-            typeof(string),
-            typeof(HsComboBox));
+    public static readonly DependencyProperty LabelRemarkProperty;
 
     /// <summary>
     /// 设置弹框方位，默认放置在底部
     /// </summary>
-    public static readonly DependencyProperty PopupPlacementProperty =
-        DependencyProperty.Register(
-            nameof(PopupPlacement),
-            typeof(PlacementMode),
-            typeof(HsComboBox),
-            new PropertyMetadata(PlacementMode.Bottom));
+    public static readonly DependencyProperty PopupPlacementProperty;
 
     /// <summary>
     /// 设置弹框是否被置顶
     /// </summary>
-    public static readonly DependencyProperty PopupIsTopMostProperty =
-        DependencyProperty.Register(
-            nameof(PopupIsTopMost),
-            typeof(bool),
-            typeof(HsComboBox),
-            new PropertyMetadata(true));
+    public static readonly DependencyProperty PopupIsTopMostProperty;
 
     /// <summary>
     /// 获取或设置该自定义组件标签备注内容文本颜色的属性
     /// </summary>
-    public static readonly DependencyProperty LabelRemarkBrushProperty =
-        DependencyProperty.Register(
-            nameof(LabelRemarkBrush),
-            typeof(Brush),
-            typeof(HsComboBox));
+    public static readonly DependencyProperty LabelRemarkBrushProperty;
 
     /// <summary>
     /// 获取或设置该自定义组件标签备注内容水平对齐方式的属性
     /// </summary>
-    public static readonly DependencyProperty LabelRemarkHorizontalAlignmentProperty =
-        DependencyProperty.Register(
-            nameof(LabelRemarkHorizontalAlignment),
-            typeof(HorizontalAlignment),
-            typeof(HsComboBox));
+    public static readonly DependencyProperty LabelRemarkHorizontalAlignmentProperty;
 
     /// <summary>
     /// 获取或设置该自定义组件标签备注内容垂直对齐方式的属性
     /// </summary>
-    public static readonly DependencyProperty LabelRemarkVerticalAlignmentProperty =
-        DependencyProperty.Register(
-            nameof(LabelRemarkVerticalAlignment),
-            typeof(VerticalAlignment),
-            typeof(HsComboBox));
+    public static readonly DependencyProperty LabelRemarkVerticalAlignmentProperty;
 
     /// <summary>
     /// 获取或设置该自定义组件标签备注内容的边距
     /// </summary>
-    public static readonly DependencyProperty LabelRemarkContentMarginProperty =
-        DependencyProperty.Register(
-            nameof(LabelRemarkContentMargin),
-            typeof(Thickness),
-            typeof(HsComboBox));
+    public static readonly DependencyProperty LabelRemarkContentMarginProperty;
 
     /// <summary>
     /// 获取或设置该自定义组件标签备注内容文本大小的属性
     /// </summary>
-    public static readonly DependencyProperty LabelRemarkFontSizeProperty =
-        DependencyProperty.Register(
-            nameof(LabelRemarkFontSize),
-            typeof(double),
-            typeof(HsComboBox),
-            new(default(double)));
+    public static readonly DependencyProperty LabelRemarkFontSizeProperty;
 
     /// <summary>
     /// 获取或设置该自定义组件标签备注内容文本字体样式的属性
     /// </summary>
-    public static readonly DependencyProperty LabelRemarkFontFamilyProperty =
-        DependencyProperty.Register(
-            nameof(LabelRemarkFontFamily),
-            typeof(FontFamily),
-            typeof(HsComboBox));
+    public static readonly DependencyProperty LabelRemarkFontFamilyProperty;
 
     /// <summary>
     /// 获取或设置该自定义组件标签备注内容文本裁剪的属性
     /// </summary>
-    public static readonly DependencyProperty LabelRemarkTextTrimmingProperty =
-        DependencyProperty.Register(
-            nameof(LabelRemarkTextTrimming),
-            typeof(TextTrimming),
-            typeof(HsComboBox));
+    public static readonly DependencyProperty LabelRemarkTextTrimmingProperty;
 
     /// <summary>
     /// 获取或设置标签内容 - 备注的容器宽度
     /// </summary>
-    public static readonly DependencyProperty LabelRemarkContainerWidthProperty =
-        DependencyProperty.Register(
-            nameof(LabelRemarkContainerWidth),
-            typeof(double?),
-            typeof(HsComboBox));
+    public static readonly DependencyProperty LabelRemarkContainerWidthProperty;
 
     /// <summary>
     /// 设置是否支持Ctrl+A下拉选项框
     /// </summary>
-    public static readonly DependencyProperty EnableDropDownWhenCtrlAProperty =
-        DependencyProperty.Register(
-            nameof(EnableDropDownWhenCtrlA),
-            typeof(bool),
-            typeof(HsComboBox));
+    public static readonly DependencyProperty EnableDropDownWhenCtrlAProperty;
 
     /// <summary>
     /// 设置该自定义组件下划线颜色的属性
     /// </summary>
-    public static readonly DependencyProperty UnderLineBrushProperty =
-        DependencyProperty.Register(
-            nameof(UnderLineBrush),
-            typeof(Brush),
-            typeof(HsComboBox));
+    public static readonly DependencyProperty UnderLineBrushProperty;
 
     /// <summary>
     /// 设置当输入匹配的内容时，是否自动全选
     /// </summary>
-    public static readonly DependencyProperty CheckAllWhenInputtingMacthedProperty =
-        DependencyProperty.Register(
-            nameof(CheckAllWhenInputtingMacthed),
-            typeof(bool),
-            typeof(HsComboBox));
+    public static readonly DependencyProperty CheckAllWhenInputtingMacthedProperty;
 
     /// <summary>
     /// 获取或设置该自定义组件下划线是否显示
     /// </summary>
-    public static readonly DependencyProperty UnderLineVisibilityProperty =
-        DependencyProperty.Register(
-            nameof(UnderLineVisibility),
-            typeof(Visibility),
-            typeof(HsComboBox));
+    public static readonly DependencyProperty UnderLineVisibilityProperty;
 
     /// <summary>
     /// 设置每个选项的内容都是对齐的
     /// </summary>
-    public static readonly DependencyProperty IsItemContentUnifiedAlignProperty =
-        DependencyProperty.Register(
-            nameof(IsItemContentUnifiedAlign),
-            typeof(bool),
-            typeof(HsComboBox));
+    public static readonly DependencyProperty IsItemContentUnifiedAlignProperty;
 
     /// <summary>
     /// 设置每个选项的宽和建议框的宽是否对齐
     /// </summary>
-    public static readonly DependencyProperty IsSameWidthProperty =
-        DependencyProperty.Register(
-            nameof(IsSameWidth),
-            typeof(bool),
-            typeof(HsComboBox));
+    public static readonly DependencyProperty IsSameWidthProperty;
 
     /// <summary>
     /// 设置只读模式下的-选项搜索组件搜索框的插入位置：下拉框弹窗内，下拉框同级单独放置
     /// </summary>
-    public static readonly DependencyProperty DropDownPopupSearchModeProperty =
-        DependencyProperty.Register(
-            nameof(DropDownPopupSearchMode),
-            typeof(EnumFindMode),
-            typeof(HsComboBox));
+    public static readonly DependencyProperty DropDownPopupSearchModeProperty;
 
     /// <summary>
     /// 设置只读模式下的-选项搜索组件搜索框的可见性
     /// </summary>
-    public static readonly DependencyProperty DropDownPopupSearchVisibilityProperty =
-        DependencyProperty.Register(
-            nameof(DropDownPopupSearchVisibility),
-            typeof(Visibility),
-            typeof(HsComboBox));
+    public static readonly DependencyProperty DropDownPopupSearchVisibilityProperty;
 
     /// <summary>
     /// 是否需要开启按住箭头执行上下切换
     /// </summary>
-    public static readonly DependencyProperty IsEnableClickDownProperty =
-        DependencyProperty.Register(
-            nameof(IsEnableClickDown),
-            typeof(bool),
-            typeof(HsComboBox));
+    public static readonly DependencyProperty IsEnableClickDownProperty;
 
     /// <summary>
     /// 获取或设置水印文字的边距
     /// </summary>
-    public static readonly DependencyProperty WatermarkMarginProperty =
-        DependencyProperty.Register(
-            "WatermarkMargin",
-            typeof(Thickness),
-            typeof(HsComboBox));
+    public static readonly DependencyProperty WatermarkMarginProperty;
 
     /// <summary>
     /// 获取或设置组件的值变化
     /// </summary>
-    public static readonly DependencyProperty HasValueChangedProperty =
-        DependencyProperty.Register(
-            nameof(HasValueChanged),
-            typeof(bool),
-            typeof(HsComboBox));
+    public static readonly DependencyProperty HasValueChangedProperty;
 
     /// <summary>
     /// 设置初始值
     /// </summary>
-    public static readonly DependencyProperty OriginalValueProperty =
-        DependencyProperty.Register(
-            nameof(OriginalValue),
-            typeof(string),
-            typeof(HsComboBox),
-            new FrameworkPropertyMetadata(default(string)));
+    public static readonly DependencyProperty OriginalValueProperty;
 
     /// <summary>
     /// 设置是否获取焦点后全选 和 获取焦点后不区分 全选时的 全选
     /// </summary>
-    public static readonly DependencyProperty SelectAllOnlyFocusProperty =
-        DependencyProperty.Register(
-            nameof(SelectAllOnlyFocus),
-            typeof(bool),
-            typeof(HsComboBox));
+    public static readonly DependencyProperty SelectAllOnlyFocusProperty;
 
     /// <summary>
     /// 获取或设置获取焦点时是否全选文本内容
     /// </summary>
-    public static readonly DependencyProperty SelectAllOnFocusProperty =
-        DependencyProperty.Register(
-            nameof(SelectAllOnFocus),
-            typeof(bool),
-            typeof(HsComboBox),
-            new FrameworkPropertyMetadata(default(bool)));
+    public static readonly DependencyProperty SelectAllOnFocusProperty;
 
     /// <summary>
     /// 获取或设置可支持单个搜索的搜索数据列
     /// </summary>
-    public static readonly DependencyProperty SearchColumnNamesProperty =
-        DependencyProperty.Register(
-            nameof(SearchColumnNames),
-            typeof(string),
-            typeof(HsComboBox));
+    public static readonly DependencyProperty SearchColumnNamesProperty;
 
     /// <summary>
     /// 获取或设置查询框后方的减号清空按钮资源
     /// </summary>
-    public static readonly DependencyProperty ClearIconResourceKeyProperty =
-        DependencyProperty.Register(
-            nameof(ClearIconResourceKey),
-            typeof(string),
-            typeof(HsComboBox),
-            new FrameworkPropertyMetadata(String.Empty));
+    public static readonly DependencyProperty ClearIconResourceKeyProperty;
 
     /// <summary>
     /// 是否使用清除按钮
     /// </summary>
-    public static readonly DependencyProperty IsApplyClearIconButtonProperty =
-        DependencyProperty.Register(
-            nameof(IsApplyClearIconButton),
-            typeof(bool),
-            typeof(HsComboBox));
+    public static readonly DependencyProperty IsApplyClearIconButtonProperty;
 
     /// <summary>
     /// 获取或设置该自定义组件选项的字体颜色
     /// </summary>
-    public static readonly DependencyProperty DefaultItemForegroundProperty =
-        DependencyProperty.Register(
-            nameof(DefaultItemForeground),
-            typeof(Brush),
-            typeof(HsComboBox));
+    public static readonly DependencyProperty DefaultItemForegroundProperty;
 
     /// <summary>
     /// 是否修复ime输入法遮挡
     /// </summary>
-    public static readonly DependencyProperty IsRepairInputMethodUnderPopupProperty =
-        DependencyProperty.Register(
-            nameof(IsRepairInputMethodUnderPopup),
-            typeof(bool),
-            typeof(HsComboBox));
+    public static readonly DependencyProperty IsRepairInputMethodUnderPopupProperty;
 
     /// <summary>
     ///  设置搜索中是否需要清空文本
     /// </summary>
-    public static readonly DependencyProperty IsClearTextProperty =
-        DependencyProperty.Register(
-            nameof(IsClearText),
-            typeof(bool),
-            typeof(HsComboBox));
+    public static readonly DependencyProperty IsClearTextProperty;
 
     /// <summary>
     ///  建议框按钮是否执行旋转
     /// </summary>
-    public static readonly DependencyProperty IsRotateDropDownIconProperty =
-        DependencyProperty.Register(
-            nameof(IsRotateDropDownIcon),
-            typeof(bool),
-            typeof(HsComboBox));
+    public static readonly DependencyProperty IsRotateDropDownIconProperty;
 
     /// <summary>
     /// 获取或设置该组件下拉按钮Check时的字体颜色
     /// </summary>
-    public static readonly DependencyProperty ToggleBtnCheckedForegroundProperty =
-        DependencyProperty.Register(
-            nameof(ToggleBtnCheckedForeground),
-            typeof(Brush),
-            typeof(HsComboBox));
+    public static readonly DependencyProperty ToggleBtnCheckedForegroundProperty;
 
     /// <summary>
     /// 获取或设置该组件下拉按钮Check时的背景色
     /// </summary>
-    public static readonly DependencyProperty ToggleBtnCheckedBackgroundProperty =
-        DependencyProperty.Register(
-            nameof(ToggleBtnCheckedBackground),
-            typeof(Brush),
-            typeof(HsComboBox));
+    public static readonly DependencyProperty ToggleBtnCheckedBackgroundProperty;
 
     /// <summary>
     /// 获取或设置是否支持弹窗验证的提示消息
     /// </summary>
-    public static readonly DependencyProperty ShowValidationPopupProperty =
-        DependencyProperty.Register(
-            nameof(ShowValidationPopup),
-            typeof(bool),
-            typeof(HsComboBox));
+    public static readonly DependencyProperty ShowValidationPopupProperty;
 
     /// <summary>
     /// 获取或设置组件是否有焦点
     /// </summary>
-    public static readonly DependencyProperty IsHasFocuseProperty =
-        DependencyProperty.Register(
-            "IsHasFocuse",
-            typeof(bool),
-            typeof(HsComboBox));
+    public static readonly DependencyProperty IsHasFocuseProperty;
 
     /// <summary>
     /// 获取或设置普通下拉框的label文字内容容器的最大长度
     /// </summary>
-    public static readonly DependencyProperty LabelContainerMaxWidthProperty =
-        DependencyProperty.Register(
-            nameof(LabelContainerMaxWidth),
-            typeof(double),
-            typeof(HsComboBox),
-            new PropertyMetadata(150d));
+    public static readonly DependencyProperty LabelContainerMaxWidthProperty;
 
     /// <summary>
     /// 设置每个选项是否可选
     /// </summary>
-    public static readonly DependencyProperty CanSelectItemProperty =
-        DependencyProperty.Register(
-            nameof(CanSelectItem),
-            typeof(bool),
-            typeof(HsComboBox));
+    public static readonly DependencyProperty CanSelectItemProperty;
 
     /// <summary>
     /// 设置建议框的X轴的偏移量
     /// </summary>
-    public static readonly DependencyProperty PopupHorizontalOffsetProperty =
-        DependencyProperty.Register(
-            nameof(PopupHorizontalOffset),
-            typeof(double),
-            typeof(HsComboBox));
+    public static readonly DependencyProperty PopupHorizontalOffsetProperty;
 
     /// <summary>
     /// 设置建议框宽度
     /// </summary>
-    public static readonly DependencyProperty PopupMinWidthProperty =
-        DependencyProperty.Register(
-            nameof(PopupMinWidth),
-            typeof(double),
-            typeof(HsComboBox),
-            new PropertyMetadata(300d));
+    public static readonly DependencyProperty PopupMinWidthProperty;
 
     /// <summary>
     /// 设置是否使用建议框的简化模式（即不区分多选和单选模式统一展现）
     /// </summary>
-    public static readonly DependencyProperty IsSimplifyShowProperty =
-        DependencyProperty.Register(
-            nameof(IsSimplifyShow),
-            typeof(bool),
-            typeof(HsComboBox));
+    public static readonly DependencyProperty IsSimplifyShowProperty;
 
     #endregion
 
@@ -1603,22 +1068,12 @@ public partial class HsComboBox : ComboBox, IInputControl, ILabelControl, IItems
     /// 定义选择所有事件
     /// </summary>
 
-    public static readonly RoutedEvent CustomCheckedAllEvent =
-        EventManager.RegisterRoutedEvent(
-            nameof(CustomCheckedAll),
-            RoutingStrategy.Bubble,
-            typeof(RoutedEventHandler),
-            typeof(HsComboBox));
+    public static readonly RoutedEvent CustomCheckedAllEvent;
 
     /// <summary>
     /// 定义选择项改变事件
     /// </summary>
-    public static readonly RoutedEvent CheckedEvent =
-        EventManager.RegisterRoutedEvent(
-            nameof(Checked),
-            RoutingStrategy.Bubble,
-            typeof(RoutedEventHandler),
-            typeof(HsComboBox));
+    public static readonly RoutedEvent CheckedEvent;
 
     /// <summary>
     /// 是否启用自动选中
@@ -1629,53 +1084,28 @@ public partial class HsComboBox : ComboBox, IInputControl, ILabelControl, IItems
     /// 锁定状态改变事件
     /// </summary>
 
-    public static readonly RoutedEvent LockChangedEvent =
-        EventManager.RegisterRoutedEvent(
-            nameof(LockChanged),
-            RoutingStrategy.Bubble,
-            typeof(RoutedEventHandler),
-            typeof(HsComboBox));
+    public static readonly RoutedEvent LockChangedEvent;
 
     /// <summary>
     /// 验证事件
     /// </summary>
-    public static readonly RoutedEvent ValidationResultChangedEvent =
-            EventManager.RegisterRoutedEvent(
-                nameof(ValidationResultChanged),
-                RoutingStrategy.Bubble,
-                typeof(RoutedEventHandler),
-                typeof(HsComboBox));
+    public static readonly RoutedEvent ValidationResultChangedEvent;
 
     /// <summary>
     /// 文本改变事件
     /// </summary>
 
-    public static readonly RoutedEvent TextChangedEvent =
-        EventManager.RegisterRoutedEvent(
-            nameof(TextChanged),
-            RoutingStrategy.Bubble,
-            typeof(RoutedEventHandler),
-            typeof(HsComboBox));
+    public static readonly RoutedEvent TextChangedEvent;
 
     /// <summary>
     /// 减号点击删除比较事件
     /// </summary>
-    public static readonly RoutedEvent DeleteItemEvent =
-        EventManager.RegisterRoutedEvent(
-            nameof(DeleteItem),
-            RoutingStrategy.Bubble,
-            typeof(RoutedEventHandler),
-            typeof(HsComboBox));
+    public static readonly RoutedEvent DeleteItemEvent;
 
     /// <summary>
     /// 定义单击左上角Label选中事件的代码语句
     /// </summary>
-    public static readonly RoutedEvent LabelContentMouseLeftButtonDownEvent =
-        EventManager.RegisterRoutedEvent(
-            nameof(LabelContentMouseLeftButtonDown),
-            RoutingStrategy.Bubble,
-            typeof(RoutedEventHandler),
-            typeof(HsComboBox));
+    public static readonly RoutedEvent LabelContentMouseLeftButtonDownEvent;
 
     #endregion
 
