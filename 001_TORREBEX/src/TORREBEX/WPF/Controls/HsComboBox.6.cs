@@ -9,6 +9,7 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Data;
 using System.Windows.Input;
+using Resources2;
 using InputKey = System.Windows.Input.Key;
 
 namespace TORREBEX.WPF.Controls

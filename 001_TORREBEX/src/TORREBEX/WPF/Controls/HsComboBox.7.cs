@@ -597,7 +597,7 @@ namespace TORREBEX.WPF.Controls
             // checked items is skipped.
             if (CheckedItems != null && IsSelectAll == true && CheckedItems.Count > 0) return;
             SetCheckedItemsFromList(CheckedItems);
-            CheckNeedSelectionItem(CheckedItem);
+            NotifyCheckedItem(CheckedItem);
 
         }
 

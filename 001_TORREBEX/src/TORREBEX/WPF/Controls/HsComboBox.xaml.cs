@@ -217,7 +217,7 @@ namespace TORREBEX.WPF.Controls
                 if (ctrl.EnableCheckLabelModel)
                 {
                     // In label mode a null item clears the text and returns before
-                    // ApplyCheckedItem, unless the null comes from clearing the label itself.
+                    // NotifyCheckedItem, unless the null comes from clearing the label itself.
                     if (newItem == null && !ctrl.isClearingLabel)
                     {
                         ctrl.SetEditText("");
@@ -240,7 +240,7 @@ namespace TORREBEX.WPF.Controls
                     }
                     if (!found) newItem = null;
                 }
-                ctrl.ApplyCheckedItem(newItem);
+                ctrl.NotifyCheckedItem(newItem);
             }
             else if (e.Property.Equals(EnableCheckLabelModelProperty))
             {
@@ -572,11 +572,11 @@ namespace TORREBEX.WPF.Controls
 
                 DropDownPopup.CustomPopupPlacementCallback = ComputeDropDownPlacement;
 
-                toggle = GetOrCreateTemplatePart<ToggleButton>("PART_DropDownToggle");
-                toggle.Checked -= OnToggleButtonClick;
-                toggle.Checked += OnToggleButtonClick;
-                toggle.Unchecked -= OnToggleButtonClick;
-                toggle.Unchecked += OnToggleButtonClick;
+                eToggleButton = GetOrCreateTemplatePart<ToggleButton>("PART_DropDownToggle");
+                eToggleButton.Checked -= OnToggleButtonClick;
+                eToggleButton.Checked += OnToggleButtonClick;
+                eToggleButton.Unchecked -= OnToggleButtonClick;
+                eToggleButton.Unchecked += OnToggleButtonClick;
 
                 editableTextBox = GetOrCreateTemplatePart<HsTextBox>("PART_EditableTextBox_ct");
                 // Forwards the wheel from the text box to the drop-down, so scrolling over the
