@@ -30,6 +30,10 @@ namespace TORREBEX.WPF.Controls {
 
         #region 构造方法
 
+        static HsPagination() {
+            DefaultStyleKeyProperty.OverrideMetadata(typeof(HsPagination), new FrameworkPropertyMetadata(typeof(HsPagination)));
+        }
+
         /// <summary>
         /// 初始化HsPagination的新实例
         /// </summary>
