@@ -899,7 +899,6 @@ namespace TORREBEX.WPF.Controls
                 if (!HasNoMatches)
                 {
                     RefreshSearchText();
-                    HasNoMatches = true;
                 }
                 else
                 {
@@ -943,7 +942,7 @@ namespace TORREBEX.WPF.Controls
                 // When the popup fits neither above nor below, MaxHeight is limited to the larger
                 // free space, and the popup opens on that side.
                 double maxH1 = pt.Y;
-                double maxH2 = SystemParameters.WorkArea.Height - pt.Y - popupSize.Height;
+                double maxH2 = SystemParameters.WorkArea.Height - pt.Y - targetSize.Height;
                 //选择较大的那一方的剩余空间
                 if (maxH1 > maxH2)
                 {//如果上方空间大于下方，则显示在上方，并修改最大高度/动画效果的高度
@@ -993,7 +992,7 @@ namespace TORREBEX.WPF.Controls
             else
             {//如果上下方空间都不够大，弹出方向需要调整
                 double maxH1 = pt2.Y;
-                double maxH2 = SystemParameters.WorkArea.Height - pt2.Y - popupSize.Height;
+                double maxH2 = SystemParameters.WorkArea.Height - pt2.Y - targetSize.Height;
                 //选择较大的那一方的剩余空间
                 if (maxH1 > maxH2)
                 {//如果上方空间大于下方，则显示在上方，并修改最大高度/动画效果的高度

@@ -42,7 +42,7 @@ namespace TORREBEX.WPF.Controls
                     templateFactory.AppendChild(columnZero);
 
                     FrameworkElementFactory checkBox = new FrameworkElementFactory(typeof(HsCheckBox));
-                    checkBox.SetBinding(UIElement.IsHitTestVisibleProperty, new Binding() { Source = this, Path = new PropertyPath("[]") });
+                    checkBox.SetBinding(UIElement.IsHitTestVisibleProperty, new Binding() { Source = this, Path = new PropertyPath("CanSelectItem") });
                     checkBox.SetValue(FrameworkElement.MarginProperty, ItemMargin);
                     checkBox.SetValue(FrameworkElement.VerticalAlignmentProperty, VerticalAlignment.Center);
                     checkBox.SetBinding(ToggleButton.IsCheckedProperty, new Binding("IsChecked") { Mode = BindingMode.TwoWay });
