@@ -604,7 +604,7 @@ namespace TORREBEX.WPF.Controls
                 // Invoke is synchronous, so the calling thread waits until the UI thread has run
                 // the delegate. On the UI thread itself the delegate runs straight away. The boxed
                 // result is unboxed afterwards, outside the dispatcher call.
-                object obj = this.Dispatcher.Invoke(new Func<object>(delegate { return base.GetValue(HsDataGrid.LoadingMaskVisibilityProperty); }), new object[] { });
+                object obj = this.Dispatcher.Invoke(new Func<object>(GetLoadingMaskVisibility), new object[] { });
                 return (Visibility)obj;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
@@ -631,7 +631,7 @@ namespace TORREBEX.WPF.Controls
                 // can be polled from a background thread. The value is nullable. A null result
                 // unboxes to a Double? without a value rather than throwing, so callers must
                 // handle "no progress" separately from 0.
-                object obj = this.Dispatcher.Invoke(new Func<object>(delegate { return base.GetValue(HsDataGrid.LoadingMaskValueProperty); }), new object[] { });
+                object obj = this.Dispatcher.Invoke(new Func<object>(GetLoadingMaskValue), new object[] { });
                 return (Double?)obj;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
