@@ -451,9 +451,8 @@ namespace TORREBEX.WPF.Controls
 
 
                             if (v == null) continue;
-                            // A semicolon follows each value except when the loop index equals the
-                            // last column index.
-                            str1 += v.Text + (i == Columns.Count - 1 ? "" : ";");
+                            // A semicolon follows each value except the last selected cell's.
+                            str1 += v.Text + (i == SelectedCells.Count - 1 ? "" : ";");
                         }
                         Clipboard.SetDataObject(str1);
                     }

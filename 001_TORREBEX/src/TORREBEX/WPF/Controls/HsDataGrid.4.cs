@@ -182,7 +182,7 @@ namespace TORREBEX.WPF.Controls
             // A read-only registration, so only code holding ReadOnlyStatePropertyKey can set it.
             // Outside callers can read the value but not assign it.
             ReadOnlyStatePropertyKey = DependencyProperty.RegisterReadOnly(
-               "dFA3Tne21J",
+               "FilterConditions",
                 typeof(Dictionary<String, List<FilterCondition>>),
                 typeof(HsDataGrid),
                 new PropertyMetadata(null));
@@ -190,7 +190,7 @@ namespace TORREBEX.WPF.Controls
             // Read-only for the same reason; the value stays null until this class sets it through
             // the key.
             ReadOnlyRowsPropertyKey = DependencyProperty.RegisterReadOnly(
-              "EznpuLWWlw",
+              "FilteredCollection",
               typeof(IList),
               typeof(HsDataGrid),
               new PropertyMetadata(null));
