@@ -238,7 +238,7 @@ namespace TORREBEX.WPF.Controls
         /// </summary>
         public void AddValidationResultChangedHandler(DependencyPropertyChangedEventHandler handler)
         {
-            validationChanged += handler;
+            AddValidationChangedHandler(handler);
         }
 
         /// <summary>
