@@ -420,9 +420,8 @@ namespace TORREBEX.Controls.Helper
                             }
                             else
                             {
-                                // BeginInvoke on a delegate queues the handler to a thread-pool
-                                // thread even when the caller is on the UI thread.
-                                item.BeginInvoke(null, new object());
+                                // On the UI thread, the handler is run there at once.
+                                item();
                             }
 
                             #endregion

@@ -44,12 +44,12 @@ namespace TORREBEX.Tests.ControlsHelper
     /// </summary>
     public class SkinnedBox : Control
     {
-        public readonly ManualResetEventSlim Changed = new ManualResetEventSlim();
+        public Thread RanOn;
 
         public void OnSkinChanged()
         {
             BackColor = Color.Gray.GetValue<Color>("hsButton", "BackColorNormal");
-            Changed.Set();
+            RanOn = Thread.CurrentThread;
         }
     }
 
@@ -93,7 +93,7 @@ namespace TORREBEX.Tests.ControlsHelper
             try
             {
                 SkinManager.Skin.CurrSkinPlan = typeof(TestSkin);
-                Assert.True(box.Changed.Wait(5000));
+                Assert.Same(Thread.CurrentThread, box.RanOn);                          // at once, on the thread that set the skin
                 Assert.Equal(Color.SteelBlue, box.BackColor);
             }
             finally
