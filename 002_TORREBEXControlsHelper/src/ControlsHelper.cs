@@ -188,7 +188,7 @@ namespace TORREBEX.Controls.Helper
             var s2list = s2.Trim().Split(new char[] { spl }, StringSplitOptions.RemoveEmptyEntries);
 
             if (s1list.Length != s2list.Length) return false;
-            return s1list.All((p) => { return s2list.Contains(p); });
+            return s1list.All((p) => { return s2list.Contains(p); }) && s2list.All((p) => { return s1list.Contains(p); });
         }
         /// <summary>
         /// 取列表内容

@@ -70,6 +70,7 @@ namespace TORREBEX.Tests.ControlsHelper
         [InlineData(" a,b ", "a,b", true)]
         [InlineData("a,b", "a,c", false)]
         [InlineData("a,b", "a,b,c", false)]
+        [InlineData("a,a,b", "a,b,c", false)]
         public void ListEquals_compares_entries_in_any_order(string s1, string s2, bool equal)
         {
             Assert.Equal(equal, ListEquals(s1, s2));
