@@ -96,6 +96,8 @@ namespace HelperExample
         {
             using (var path = FilletStyleHelper.GetPath(shape.FilletStyle, shape.Radius, button.ClientRectangle))
                 button.Region = new Region(path);
+            // Mono 不会因 Region 改变而重绘按钮
+            button.Invalidate();
         }
 
         [STAThread]
