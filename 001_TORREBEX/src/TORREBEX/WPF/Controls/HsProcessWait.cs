@@ -207,7 +207,7 @@ namespace TORREBEX.WPF.Controls
                 return;
 
             // Changes made while the control is still initializing are ignored. SetAnimaiton
-            // starts the storyboard itself once the template is applied.
+            // starts the storyboard itself, if IsInMotion, once the template is applied.
             if (!hpw.IsInitialized)
                 return;
 
@@ -284,7 +284,8 @@ namespace TORREBEX.WPF.Controls
                 beginTime = beginTime.Add(this.BeatInterval);
             }
 
-            this._MoveSb.Begin();
+            if (this.IsInMotion)
+                this._MoveSb.Begin();
         }
 
 
