@@ -7,11 +7,11 @@ namespace TORREBEX.Tests.Wpf
     public class ShuttleSourceItemTests
     {
         /// <summary>
-        /// HsShuttleBox keeps TempSource and the select-all state from these notices, so each
-        /// setting of IsChecked is announced, even when it does not change the value.
+        /// HsShuttleBox keeps TempSource and the select-all state from these notices, so only a
+        /// setting of IsChecked that changes the value is announced.
         /// </summary>
         [Fact]
-        public void Setting_IsChecked_announces_it_every_time()
+        public void Setting_IsChecked_announces_only_changes()
         {
             var item = new ShuttleSourceItem { Data = "甲" };
             var changed = new List<string>();
@@ -22,7 +22,7 @@ namespace TORREBEX.Tests.Wpf
             item.IsChecked = false;
 
             Assert.False(item.IsChecked);
-            Assert.Equal(new[] { "IsChecked", "IsChecked", "IsChecked" }, changed);
+            Assert.Equal(new[] { "IsChecked", "IsChecked" }, changed);
         }
     }
 }

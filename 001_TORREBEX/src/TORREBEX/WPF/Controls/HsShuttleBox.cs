@@ -244,8 +244,8 @@ namespace TORREBEX.WPF.Controls
 
             else
             {
-                // Each assignment raises IsChecked, so TempSource and IsCheckedAll update once per
-                // item along the way.
+                // Each assignment that changes an item raises IsChecked, so TempSource and
+                // IsCheckedAll update once per changed item along the way.
                 foreach (ShuttleSourceItem a in sources)
                 {
                     a.IsChecked = isChecked;
@@ -285,9 +285,9 @@ namespace TORREBEX.WPF.Controls
         public bool IsChecked
         {
             get { return isChecked; }
-            // The event is raised even when the value does not change, so setting the same value
-            // again still adds to or removes from TempSource.
-            set { isChecked = value; OnPropertyChanged("IsChecked"); }
+            // Only a change is announced, so HsShuttleBox adds to or removes from TempSource once
+            // per change.
+            set { if (isChecked == value) return; isChecked = value; OnPropertyChanged("IsChecked"); }
         }
         public event PropertyChangedEventHandler PropertyChanged;
 
