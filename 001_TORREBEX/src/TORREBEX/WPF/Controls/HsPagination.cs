@@ -845,8 +845,9 @@ namespace TORREBEX.WPF.Controls {
         private void _pageSizeBox_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             // This is set just before PageSizeCollection is replaced after a custom size was
-            // typed. Rebuilding the items fires one SelectionChanged, which is ignored here. The
-            // combo is then pointed back at the current PageSize instead of navigating.
+            // typed, and cleared after it. If an item was selected, rebuilding the items fires one
+            // SelectionChanged, which is ignored here. The combo is then pointed back at the
+            // current PageSize instead of navigating.
             if (_suppressPageSizeSelectionChanged)
             {
                 _suppressPageSizeSelectionChanged = false;
@@ -939,6 +940,7 @@ namespace TORREBEX.WPF.Controls {
                 Array.Sort(list0);
                 _suppressPageSizeSelectionChanged = true;
                 PageSizeCollection = list0;
+                _suppressPageSizeSelectionChanged = false;
                 break;
             }
             // Rebuilding the combo items can overwrite its text, so the typed size is written back
