@@ -75,6 +75,8 @@ namespace TORREBEX.WPF.Controls
                 HsWicket target = panel.getWicket(item.SorptionID);
                 if (target != null) target.AddGlue(panel.getWicket(item.WicketID), item.SorptionDirection);
             }
+            // 恢复的微件在 Active 中未经布局：先测量，再按其大小设置面板
+            panel.UpdateLayout();
             panel.ResetWicketPanelSize();
         }
     }

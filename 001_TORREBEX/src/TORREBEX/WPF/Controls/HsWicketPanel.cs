@@ -494,7 +494,12 @@ namespace TORREBEX.WPF.Controls
                 {
                     // The callback makes the serializer recreate each wicket through OpenWicket,
                     // so the duplicate-ID check and activation apply to restored wickets too.
-                    layout.WicketLayoutSerializationCallback += Layout_WicketLayoutSerializationCallback;
+                    // setInnerParams, if given, supplies each wicket's InnerParams by its WicketID.
+                    layout.WicketLayoutSerializationCallback += (s, arg) =>
+                    {
+                        if (setInnerParams != null) arg.OpenWicketParam.InnerParams = setInnerParams(arg.OpenWicketParam.WicketID);
+                        return Layout_WicketLayoutSerializationCallback(s, arg);
+                    };
                     layout.Deserialize(this);
                 }
             }
