@@ -693,9 +693,9 @@ namespace TORREBEX.WPF.Controls
         protected override void OnMouseLeftButtonDown(System.Windows.Input.MouseButtonEventArgs e)
         {
             FrameworkElement originalSource = e.Source as FrameworkElement;
-            // A drag starts only when the template helper finds a child named "ControlTemplate"
-            // under the clicked element, so clicks on buttons or text do not move the window.
-            FrameworkElement element = VisualTreeUtil.VisualTreeFinder.FindChild<FrameworkElement>(originalSource, "ControlTemplate");
+            // A drag starts only when the clicked element is the title bar named "ControlTemplate"
+            // or lies inside it, so clicks on the body do not move the window.
+            FrameworkElement element = VisualTreeUtil.VisualTreeFinder.FindParent<FrameworkElement>(originalSource, "ControlTemplate");
             if (element != null)
             {
                 // DragMove runs a modal move loop. It returns only after the mouse button is
