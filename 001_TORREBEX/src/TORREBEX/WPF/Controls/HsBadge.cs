@@ -18,7 +18,7 @@ namespace TORREBEX.WPF.Controls
         #region 字段
         private HsBadgePrompt badgePrompt = new HsBadgePrompt();
 
-        public static readonly DependencyProperty BadgePromptMarginProperty = DependencyProperty.RegisterAttached("BadgePromptMargin", typeof(Thickness), typeof(HsBadge), new UIPropertyMetadata(new Thickness()));
+        public static readonly DependencyProperty BadgePromptMarginProperty = DependencyProperty.RegisterAttached("BadgePromptMargin", typeof(Thickness), typeof(HsBadge), new UIPropertyMetadata(null));
 
         public static readonly DependencyProperty IsBadgePromptEnabledProperty = DependencyProperty.RegisterAttached("IsBadgePromptEnabled", typeof(bool), typeof(HsBadge), new FrameworkPropertyMetadata(default(bool), new PropertyChangedCallback(IsBadgePromptEnabledChangedCallBack)));
 

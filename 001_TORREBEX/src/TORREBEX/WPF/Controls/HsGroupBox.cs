@@ -131,7 +131,7 @@ namespace TORREBEX.WPF.Controls
         /// 标识 HeaderMargin 依赖属性。
         /// </summary>
         public static readonly DependencyProperty HeaderMarginProperty = DependencyProperty.RegisterAttached("HeaderMargin", typeof(Thickness), typeof(HsGroupBox),
-            new UIPropertyMetadata(new Thickness()));
+            new UIPropertyMetadata(null));
 
         /// <summary>
         /// 获取或设置标题外边距。

@@ -38,7 +38,7 @@ namespace TORREBEX.WPF.Controls
 		/// <summary>
 		/// 当<see cref="P:Controls.HsListBox.ItemHorizontalAlignment" />改变时引发
 		/// </summary>
-		public static readonly DependencyProperty ItemHorizontalAlignmentProperty = DependencyProperty.Register("ItemHorizontalAlignment", typeof(HorizontalAlignment), typeof(HsListBox), new UIPropertyMetadata(HorizontalAlignment.Left));
+		public static readonly DependencyProperty ItemHorizontalAlignmentProperty = DependencyProperty.Register("ItemHorizontalAlignment", typeof(HorizontalAlignment), typeof(HsListBox), new UIPropertyMetadata(null));
 
 		/// <summary>
 		/// 当<see cref="P:Controls.HsListBox.IsCheckedItemBold" />改变时引发
@@ -143,7 +143,9 @@ namespace TORREBEX.WPF.Controls
 		{
 			get
 			{
-				// Defaults to Left, the same content alignment a plain ListBox gives its items.
+				// The metadata passes null as the default for this enum-typed property, so reading
+				// it before any value is set casts from whatever default the property system holds
+				// rather than from a chosen alignment.
 				return (HorizontalAlignment)GetValue(ItemHorizontalAlignmentProperty);
 			}
 			set
