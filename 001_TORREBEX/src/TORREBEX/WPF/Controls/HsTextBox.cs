@@ -17,7 +17,7 @@ namespace TORREBEX.WPF.Controls
     [TemplatePart(Name = "PART_ContentHost", Type = typeof(ScrollViewer))]
     [TemplatePart(Name = PART_EyeButtonName, Type = typeof(Button))]
     [TemplatePart(Name = PART_ClearIconButtonName, Type = typeof(HsIconButton))]
-    public class HsTextBox : TextBox
+    public class HsTextBox : TextBox, IInputControl
     {
         #region 模板部件名称
         /// <summary>

@@ -211,6 +211,8 @@ namespace TORREBEX.WPF.Controls
                 IInputControl iControl = element as IInputControl;
                 if (iControl == null)
                     continue;
+                element.RemoveHandler(HsTextBox.ValidationResultChangedEvent, new HsValidationResultEventHandle(OnValidationResultChanged));
+                element.AddHandler(HsTextBox.ValidationResultChangedEvent, new HsValidationResultEventHandle(OnValidationResultChanged));
                 iControl.StartValidation();
                 if (iControl.HasValidationError)
                     isHasErrors = true;
