@@ -365,6 +365,7 @@ namespace TORREBEX.WPF.Controls
             {
                 this.HsListBoxPanelListSecond.Loaded += new RoutedEventHandler(HsListBoxListScond_Loaded);
                 this.HsListBoxPanelListSecond.SelectionChanged += new SelectionChangedEventHandler(HsListBoxListScond_SelectionChanged);
+                if (this.TimeValue.Equals(string.Empty)) TimeValue = "--:--:--";
             }
             else
             {
