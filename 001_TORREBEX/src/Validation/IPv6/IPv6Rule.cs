@@ -17,9 +17,9 @@ namespace Validation.IPv6
             var strValueToString = (value != null ? value.ToString() : "");
 
             // There are three alternatives: an address starting with a colon (such as "::1"),
-            // groups with "::" splitting them, or a lone ":". Every group-based branch contains
-            // "::", so "fe80::1" passes. Each branch fixes how many groups come before the "::" so
-            // the count stays bounded.
+            // groups with "::" splitting them or all eight groups, or a lone ":". Every other
+            // group-based branch contains "::", so "fe80::1" passes. Each branch fixes how many
+            // groups come before the "::" so the count stays bounded.
             var strRgExp = 
                 // 一個 : 開頭
                 "^" + @"(:((:[0-9A-Fa-f]{1,4}){1,6}|:))" +
@@ -33,7 +33,7 @@ namespace Validation.IPv6
                 @"([0-9A-Fa-f]{1,4}:){4}(:([0-9A-Fa-f]{1,4})){1,3}|" + 
                 @"([0-9A-Fa-f]{1,4}:){5}(:([0-9A-Fa-f]{1,4})){1,2}|" +
                 @"([0-9A-Fa-f]{1,4}:){6}(:(([0-9A-Fa-f]{1,4}))){1}|" + 
-                @"([0-9A-Fa-f]{1,4}:){7}:([0-9A-Fa-f]{1,4}))" +
+                @"([0-9A-Fa-f]{1,4}:){7}([0-9A-Fa-f]{1,4}))" +
                 "$|^(:)$";
             
             if (Regex.IsMatch(strValueToString, strRgExp, RegexOptions.Compiled))
