@@ -21,6 +21,14 @@ namespace TORREBEX.WPF.Controls
         }
 
         /// <summary>
+        /// 计时器：其 Interval 即等待时间（默认 500 毫秒）
+        /// </summary>
+        public DispatcherTimer Timer
+        {
+            get { return timer; }
+        }
+
+        /// <summary>
         /// 等待时间后执行动作；之前还没执行的动作被取代
         /// </summary>
         public void RunDelayAction(Action action)

@@ -362,6 +362,7 @@ namespace TORREBEX.WPF.Controls
         private void OnSourceItemPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             // Many item changes in quick succession collapse into one delayed refresh.
+            refreshDelayTimer.Timer.Interval = TimeSpan.FromMilliseconds(RefreshWaitingTime);
             refreshDelayTimer.RunDelayAction(() =>
             {
                 RefreshDataItems();
