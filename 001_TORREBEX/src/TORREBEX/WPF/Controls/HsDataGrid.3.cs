@@ -370,7 +370,8 @@ namespace TORREBEX.WPF.Controls
         }
 
         /// <summary>
-        /// Keeps the filter cache in step with the view. Removed items are dropped from the cache;
+        /// Keeps the filter cache in step with the view. Removed items are dropped from the cache,
+        /// except the row that ReplaceRow moves (removed and inserted again);
         /// a reset whose source has become empty discards the cache entirely. Other actions leave
         /// the cache untouched.
         /// </summary>
@@ -381,7 +382,7 @@ namespace TORREBEX.WPF.Controls
             if (FilteredCollection == null || itemsView == null || itemsView.Filter == null) return;
             if (e.Action == NotifyCollectionChangedAction.Remove)
             {
-                if (FilteredCollection == null)
+                if (FilteredCollection == null || isReplacingRow)
                     return;
                 foreach (object item in e.OldItems)
                 {

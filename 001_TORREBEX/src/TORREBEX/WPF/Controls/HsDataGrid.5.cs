@@ -712,8 +712,10 @@ namespace TORREBEX.WPF.Controls
             OnRowReplacing(args);
             if (args.Cancel) return;
 
+            isReplacingRow = true;
             list.RemoveAt(oldIndex);
             list.Insert(newIndex, srcItem);
+            isReplacingRow = false;
             // A source that does not announce its changes needs the view refreshed.
             if (!(list is INotifyCollectionChanged))
                 Items.Refresh();
