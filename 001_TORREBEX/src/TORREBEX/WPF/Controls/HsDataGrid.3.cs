@@ -362,6 +362,7 @@ namespace TORREBEX.WPF.Controls
         private void OnSourceItemPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             // Many item changes in quick succession collapse into one delayed refresh.
+            refreshDelayTimer.Timer.Interval = TimeSpan.FromMilliseconds(RefreshWaitingTime);
             refreshDelayTimer.RunDelayAction(() =>
             {
                 RefreshDataItems();
@@ -369,7 +370,8 @@ namespace TORREBEX.WPF.Controls
         }
 
         /// <summary>
-        /// Keeps the filter cache in step with the view. Removed items are dropped from the cache;
+        /// Keeps the filter cache in step with the view. Removed items are dropped from the cache,
+        /// except the row that ReplaceRow moves (removed and inserted again);
         /// a reset whose source has become empty discards the cache entirely. Other actions leave
         /// the cache untouched.
         /// </summary>
@@ -380,7 +382,7 @@ namespace TORREBEX.WPF.Controls
             if (FilteredCollection == null || itemsView == null || itemsView.Filter == null) return;
             if (e.Action == NotifyCollectionChangedAction.Remove)
             {
-                if (FilteredCollection == null)
+                if (FilteredCollection == null || isReplacingRow)
                     return;
                 foreach (object item in e.OldItems)
                 {
