@@ -14,6 +14,7 @@ namespace WpfExample
         public MainWindow()
         {
             InitializeComponent();
+            pages.PageIndexChanged += OnPageIndexChanged;
             cities.ItemsSource = new[] { "北京", "上海", "广州", "深圳", "杭州" }
                 .Select((name, i) => new City { Code = "C" + i, Name = name }).ToList();
             pages.RecordCount = orders.Count;
