@@ -198,8 +198,8 @@ namespace TORREBEX.WPF.Controls
                                                         isLastKeysMatched = true;
                                                         if (SelectionModel == EnumSelectionModel.Single)
                                                         {
-                                                            CheckedItem = o;
-                                                            SavedCheckedItem = o;
+                                                            CheckedItem = bean.Data;
+                                                            SavedCheckedItem = bean.Data;
                                                             ((ComboBoxItem)this.ItemContainerGenerator.ContainerFromItem(o)).IsSelected = true;
 
                                                             for (int index = 0; index < this.Items.Count; index++)
@@ -596,8 +596,8 @@ namespace TORREBEX.WPF.Controls
                                         isLastKeysMatched = true;
                                         if (SelectionModel == EnumSelectionModel.Single)
                                         {
-                                            CheckedItem = o;
-                                            SavedCheckedItem = o;
+                                            CheckedItem = bean.Data;
+                                            SavedCheckedItem = bean.Data;
 
                                             // The item container is only selected when the whole
                                             // text is the keyword under the caret, meaning the
@@ -747,8 +747,8 @@ namespace TORREBEX.WPF.Controls
 
                                         if (SelectionModel == EnumSelectionModel.Single)
                                         {
-                                            CheckedItem = o;
-                                            SavedCheckedItem = o;
+                                            CheckedItem = bean.Data;
+                                            SavedCheckedItem = bean.Data;
                                             if (SearchTextBox.Text.Trim() == text.Trim())
                                             {
                                                 ((ComboBoxItem)this.ItemContainerGenerator.ContainerFromItem(o)).IsSelected = true;
