@@ -644,9 +644,8 @@ namespace TORREBEX.WPF.Controls
                             needFilteredIndex = false;
                             bean.IsVisible = true;
                         }
-                        // An item that matches no keyword is kept only if an earlier item already
-                        // set needFilteredIndex.
-                        return needFilteredIndex;
+                        // An item that matches no keyword leaves the view.
+                        return false;
                     }
                     else
                     {
@@ -784,7 +783,7 @@ namespace TORREBEX.WPF.Controls
                             needFilteredIndex = false;
                             bean.IsVisible = true;
                         }
-                        return needFilteredIndex;
+                        return false;
                     }
                     else
                     {

@@ -146,8 +146,7 @@ namespace TORREBEX.WPF.Controls
                     SelectedItem = isAdded == true ? obj : null;
                 }
 
-                // The display text is rebuilt only for items that no longer allow adding.
-                if (!obj.AllowAdd()) SetDisplayText(BuildDisplayText());
+                SetDisplayText(BuildDisplayText());
                 obj.DoNotEditIsCheckedDirctly(false);// allow IsChecked can be edited
 
                 OnChecked(args);
