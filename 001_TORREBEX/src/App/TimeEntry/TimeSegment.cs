@@ -135,7 +135,7 @@ namespace App.TimeEntry
 
         internal DateTime AdjustDateTime(DateTime value, int amt, bool rollover)
         {
-            // Day and AM/PM formats cannot take a typed value; they change only by rolling.
+            // Day-name and AM/PM formats cannot take a typed value; they change only by rolling.
             if (!rollover && !this.AcceptsDirectValue())
                 return value;
             // A zero amount is a no-op only for formats containing "y", "M" or "d"; for time-only
@@ -230,6 +230,7 @@ namespace App.TimeEntry
             {
                 case "d":
                 case "dd":
+                    return true;
                 case "ddd":
                 case "t":
                 case "tt":
