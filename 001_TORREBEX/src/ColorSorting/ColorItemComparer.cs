@@ -23,17 +23,17 @@ namespace ColorSorting
         /// 1 if the a object is greater than the b object</returns>
         public int Compare( object a, object b )
         {
-            //return -1 if any object is null
+            //null objects sort before all others
             if ( a == null || b == null ) 
-                return -1;
+                return ( a == null ? 0 : 1 ) - ( b == null ? 0 : 1 );
 
             // Throws InvalidCastException if either item is not a ColorItem.
             ColorItem aColor = ( ColorItem )a;
             ColorItem bColor = ( ColorItem )b;
 
-            //return -1 if ether color is not provided
+            //items without a color sort before items with one
             if ( !aColor.Color.HasValue || !bColor.Color.HasValue )
-                return -1;
+                return ( aColor.Color.HasValue ? 1 : 0 ) - ( bColor.Color.HasValue ? 1 : 0 );
 
             // The WPF colour is copied into a System.Drawing.Color because that type supplies
             // GetHue, GetSaturation and GetBrightness.
