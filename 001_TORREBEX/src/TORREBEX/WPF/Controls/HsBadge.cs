@@ -18,7 +18,7 @@ namespace TORREBEX.WPF.Controls
         #region 字段
         private HsBadgePrompt badgePrompt = new HsBadgePrompt();
 
-        public static readonly DependencyProperty BadgePromptMarginProperty = DependencyProperty.RegisterAttached("BadgePromptMargin", typeof(Thickness), typeof(HsBadge), new UIPropertyMetadata(null));
+        public static readonly DependencyProperty BadgePromptMarginProperty = DependencyProperty.RegisterAttached("BadgePromptMargin", typeof(Thickness), typeof(HsBadge), new UIPropertyMetadata(default(Thickness)));
 
         public static readonly DependencyProperty IsBadgePromptEnabledProperty = DependencyProperty.RegisterAttached("IsBadgePromptEnabled", typeof(bool), typeof(HsBadge), new FrameworkPropertyMetadata(default(bool), new PropertyChangedCallback(IsBadgePromptEnabledChangedCallBack)));
 
@@ -73,11 +73,18 @@ namespace TORREBEX.WPF.Controls
                 }
                 else
                 {
-                    source.Loaded += (s1, e1) =>
+                    RoutedEventHandler handler = null;
+                    handler = (s1, e1) =>
                     {
+                        source.Loaded -= handler;
+                        if (!GetIsBadgePromptEnabled(source))
+                        {
+                            return;
+                        }
                         HsBadge badge = new HsBadge(source);
                         AdornerLayer.GetAdornerLayer(source).Add(badge);
                     };
+                    source.Loaded += handler;
                 }
             }
             else
