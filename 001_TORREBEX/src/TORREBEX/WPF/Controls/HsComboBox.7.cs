@@ -223,6 +223,28 @@ namespace TORREBEX.WPF.Controls
             // The checkable item list exists only in check-label mode; otherwise the source items
             // are shown unwrapped.
             if (EnableCheckLabelModel == false) return;
+            if (e.Action == NotifyCollectionChangedAction.Move && e.OldItems != null)
+            {
+                foreach (var movedItem in e.OldItems)
+                {
+                    var existed = allItems.FirstOrDefault(x => x.Data == movedItem);
+                    if (existed != null)
+                    {
+                        allItems.Remove(existed);
+                        allItems.Insert(e.NewStartingIndex, existed);
+                    }
+                }
+                return;
+            }
+            if (e.Action == NotifyCollectionChangedAction.Replace && e.OldItems != null)
+            {
+                foreach (var replacedItem in e.OldItems)
+                {
+                    var existed = allItems.FirstOrDefault(x => x.Data == replacedItem);
+                    if (existed != null)
+                        allItems.Remove(existed);
+                }
+            }
             if (e.NewItems != null && e.NewItems.Count > 0)
             {
                 // Index numbering restarts at 1 for each batch of added items, so it is not unique
