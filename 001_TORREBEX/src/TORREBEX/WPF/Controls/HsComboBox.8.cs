@@ -22,7 +22,7 @@ namespace TORREBEX.WPF.Controls
                 return;
 
             // Set for the whole method so selection handlers skip work while items are changed in
-            // bulk; the early return after a handled custom event leaves it set.
+            // bulk; it is cleared again on every exit.
             isSelectionSuspended = true;
 
             // A view state other than fully checked (unchecked or partial) means check every
@@ -34,7 +34,10 @@ namespace TORREBEX.WPF.Controls
                 // A handler that marks the event handled replaces the built-in check-all entirely,
                 // so nothing below runs.
                 if (e.Handled)
+                {
+                    isSelectionSuspended = false;
                     return;
+                }
 
                 if (itemsView != null)
                 {
@@ -102,7 +105,7 @@ namespace TORREBEX.WPF.Controls
                 {
                     // An empty view (for example a search matching nothing) gets the computed
                     // state instead of a forced tick.
-                    if ((itemsView as ListCollectionView).Count == 0)
+                    if (itemsView == null || (itemsView as ListCollectionView).Count == 0)
                         selectAllCheckBox.IsChecked = ComputeViewSelectState();
                     else
                         selectAllCheckBox.IsChecked = true;
