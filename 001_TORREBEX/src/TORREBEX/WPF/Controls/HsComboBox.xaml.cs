@@ -183,7 +183,9 @@ namespace TORREBEX.WPF.Controls
                             PropertyInfo property = item.GetType().GetProperty(keyName);
                             if (property != null)
                             {
-                                string keyValue = property.GetValue(item, null).ToString();
+                                object rawKey = property.GetValue(item, null);
+                                if (rawKey == null) continue;
+                                string keyValue = rawKey.ToString();
                                 if (keys.Contains(keyValue))
                                 {
                                     duplicates.Add(item);
