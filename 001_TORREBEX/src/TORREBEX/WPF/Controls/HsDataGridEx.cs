@@ -53,7 +53,7 @@ namespace TORREBEX.WPF.Controls
                 RightGrid.EnableToolIcon = false;
                 // Only the right grid shows a vertical scroll bar; the left one follows it through
                 // the scroll handlers.
-                LeftGrid.VerticalScrollBarVisibility = ScrollBarVisibility.Disabled;
+                LeftGrid.VerticalScrollBarVisibility = ScrollBarVisibility.Hidden;
                 // With Auto on the left, the right grid's horizontal bar is forced visible.
                 if (LeftGrid.HorizontalScrollBarVisibility.Equals(ScrollBarVisibility.Auto))
                     RightGrid.HorizontalScrollBarVisibility = ScrollBarVisibility.Visible;
