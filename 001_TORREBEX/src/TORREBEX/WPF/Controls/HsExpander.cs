@@ -97,7 +97,7 @@ typeof(Brush), typeof(HsExpander), new FrameworkPropertyMetadata(Brushes.Black))
                         // TitleFontSize then returns 0, not the value set. Zero and positive
                         // values pass unchanged.
                         if ((double)b < 0)
-                            b = 0;
+                            b = 0.0;
                         // The returned object becomes the effective value; local assignments to b
                         // only take effect because b is returned here.
                         return b;
