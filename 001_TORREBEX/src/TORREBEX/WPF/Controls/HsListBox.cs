@@ -38,7 +38,7 @@ namespace TORREBEX.WPF.Controls
 		/// <summary>
 		/// 当<see cref="P:Controls.HsListBox.ItemHorizontalAlignment" />改变时引发
 		/// </summary>
-		public static readonly DependencyProperty ItemHorizontalAlignmentProperty = DependencyProperty.Register("ItemHorizontalAlignment", typeof(HorizontalAlignment), typeof(HsListBox), new UIPropertyMetadata(null));
+		public static readonly DependencyProperty ItemHorizontalAlignmentProperty = DependencyProperty.Register("ItemHorizontalAlignment", typeof(HorizontalAlignment), typeof(HsListBox), new UIPropertyMetadata(HorizontalAlignment.Left));
 
 		/// <summary>
 		/// 当<see cref="P:Controls.HsListBox.IsCheckedItemBold" />改变时引发
@@ -143,9 +143,8 @@ namespace TORREBEX.WPF.Controls
 		{
 			get
 			{
-				// The metadata passes null as the default for this enum-typed property, so reading
-				// it before any value is set casts from whatever default the property system holds
-				// rather than from a chosen alignment.
+				// The metadata defaults this enum-typed property to Left, so reading it before any
+				// value is set returns Left.
 				return (HorizontalAlignment)GetValue(ItemHorizontalAlignmentProperty);
 			}
 			set
