@@ -80,10 +80,10 @@ namespace TORREBEX.WPF.Controls
         {
             TextBox txt = a as TextBox;
 
-            // Only the left Ctrl key counts. A clipboard string that isn't a strict six-group
+            // Either Ctrl key counts. A clipboard string that isn't a strict six-group
             // address is dropped, but Handled is still set, so no partial paste reaches a single
             // group.
-            if (b.Key == System.Windows.Input.Key.V && System.Windows.Input.Keyboard.IsKeyDown(System.Windows.Input.Key.LeftCtrl))
+            if (b.Key == System.Windows.Input.Key.V && (System.Windows.Input.Keyboard.Modifiers & System.Windows.Input.ModifierKeys.Control) == System.Windows.Input.ModifierKeys.Control)
             {
                 string textstring = string.Empty;
                 if (Clipboard.ContainsText())
@@ -542,6 +542,20 @@ namespace TORREBEX.WPF.Controls
             txt.PreviewMouseDown += old_PreviewMouseDown;
             txt.LostFocus += txt_LostFocus;
             txt.GotFocus += txt_GotFocus;
+            DataObject.AddPastingHandler(txt, txt_Pasting);
+        }
+
+        /// <summary>
+        /// Pasting事件：其他粘贴方式同样按六组拆分
+        /// </summary>
+        private void txt_Pasting(object a, DataObjectPastingEventArgs b)
+        {
+            string text = b.DataObject.GetData(DataFormats.UnicodeText) as string;
+            if (ValidMACFormat(text))
+            {
+                SetMAC(text);
+            }
+            b.CancelCommand();
         }
 
         /// <summary>
