@@ -198,7 +198,7 @@ namespace TORREBEX.WPF.Controls {
         }
 
         public static readonly DependencyProperty ContentCornerRadiusProperty = DependencyProperty.Register("ContentCornerRadius", typeof(CornerRadius),
-            typeof(HsMenuControl), new PropertyMetadata(null));
+            typeof(HsMenuControl), new PropertyMetadata(new CornerRadius()));
 
         /// <summary>
         /// 获取或设置 头部鼠标覆盖时背景色
@@ -405,6 +405,9 @@ namespace TORREBEX.WPF.Controls {
             foldContetItemsControl = Template.FindName("foldContetItemsControl", this) as ItemsControl;
             popupTool = Template.FindName("popupTool", this) as Popup;
 
+            if (DependencyPropertyHelper.GetValueSource(this, FoldMenuItemProperty).BaseValueSource != BaseValueSource.Default)
+                SetFoldMenuItem(FoldMenuItem);
+
             //绑定初始菜单
             if (MenuItemsSource != null)
                 LoadMenuItems(MenuItemsSource);
@@ -419,6 +422,7 @@ namespace TORREBEX.WPF.Controls {
         public HsMenuBase OpenMenu(HsMenuItem param) {
             HsMenuItem existing = MenuItemsSource.FirstOrDefault(item => item.MenuID == param.MenuID);
             if (existing == null) MenuItemsSource.Add(param);
+            else param = existing;
 
             // An item whose page is already built is only brought to the front.
             if (MenuItemsSource.Any(item => item.Content != null
@@ -595,6 +599,12 @@ namespace TORREBEX.WPF.Controls {
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal void LoadMenuItems(MenuItemsCollection items) {
             headerSource.Clear();
+            hideSource.Clear();
+            if (menuContainer != null) {
+                foreach (HsMenuBase page in menuContainer.Children.OfType<HsMenuBase>().ToList()) {
+                    if (items == null || !items.Any(item => item.Content == page)) menuContainer.Children.Remove(page);
+                }
+            }
             if (items == null) return;
 
             for (int index = 0; index < items.Count; index++) {
@@ -729,7 +739,10 @@ namespace TORREBEX.WPF.Controls {
             MenuSlot dragee = foldedHeader.FirstOrDefault(slot => slot.GetElement().Equals(row));
 
             if (dragee == null) return;  //存在拖拽原件为空的情况
-            if (dragee.MenuItem.Equals(foldMenuItem)) return;
+            if (dragee.MenuItem.Equals(foldMenuItem)) {
+                row.Visibility = Visibility.Visible;
+                return;
+            }
 
             // The dragged row's own slot starts as the gap.
             dragee.SetPlaceholder(null);
@@ -1221,7 +1234,7 @@ namespace TORREBEX.WPF.Controls {
                 return menu;
             }
             catch {
-                return null;
+                throw;
             }
         }
 
