@@ -747,9 +747,10 @@ namespace TORREBEX.WPF.Controls
             base.OnPreviewKeyDown(e);
             // Only keys the IME handled are checked here. With no IME, ImeProcessedKey is
             // Key.None, so plain Y/N presses do not reach these branches. This path sets
-            // DialogResult, not dialogOutcome, and Show reads only dialogOutcome.
+            // DialogResult, and the Y branch also sets dialogOutcome, which is what Show reads.
             if (e.ImeProcessedKey == System.Windows.Input.Key.Y)
             {
+                this.dialogOutcome = true;
                 this.DialogResult = true;
                 base.Close();
             }
