@@ -588,7 +588,7 @@ namespace TORREBEX.WPF.Controls
         /// 依赖属性:控件是否触发过获得焦点状态
         /// </summary>
         public static readonly DependencyProperty IsGotFocusedProperty =
-            DependencyProperty.Register("IsGotFocused", typeof(bool), typeof(HsNumericUpDown), new PropertyMetadata(null));
+            DependencyProperty.Register("IsGotFocused", typeof(bool), typeof(HsNumericUpDown), new PropertyMetadata(false));
 
 
         /// <summary>
