@@ -545,7 +545,7 @@ namespace TORREBEX.WPF.Controls
             {
                 // While read-only, key, text-change and paste handlers are detached, so nothing
                 // typed or pasted is processed.
-                System.Windows.Input.TextCompositionManager.AddPreviewTextInputStartHandler(valueTextBox, OnPreviewTextInput);
+                System.Windows.Input.TextCompositionManager.RemovePreviewTextInputStartHandler(valueTextBox, OnPreviewTextInput);
                 valueTextBox.PreviewKeyDown -= OnTextBoxPreviewKeyDown;
                 valueTextBox.TextChanged -= OnTextBoxTextChanged;
                 DataObject.RemovePastingHandler(valueTextBox, OnTextBoxPasting);
@@ -553,6 +553,7 @@ namespace TORREBEX.WPF.Controls
             }
             else
             {
+                valueTextBox.LostFocus -= OnTextBoxLostFocus;
                 valueTextBox.LostFocus += OnTextBoxLostFocus;
                 System.Windows.Input.TextCompositionManager.AddPreviewTextInputStartHandler(valueTextBox, OnPreviewTextInput);
                 valueTextBox.PreviewKeyDown += OnTextBoxPreviewKeyDown;
