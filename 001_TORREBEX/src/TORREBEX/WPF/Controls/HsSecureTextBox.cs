@@ -420,7 +420,7 @@ namespace TORREBEX.WPF.Controls
                // marked handled.
                if (new System.Windows.Interop.WindowInteropHelper(Window.GetWindow(this)).Handle != formIntPtr)
                {
-                   keyArgs.Handled = true; return;
+                   return;
                }
                //还要判断具体窗口是否活动样式
                if (!Window.GetWindow(this).IsActive) { return; };
@@ -447,7 +447,7 @@ namespace TORREBEX.WPF.Controls
                        {
                            InsertCharNotTimer(keyString);
                        }
-                       else
+                       else if (keyArgs.KeyCode >= System.Windows.Forms.Keys.A && keyArgs.KeyCode <= System.Windows.Forms.Keys.Z)
                        {
                            if(CapsLockStatus)
                            {
@@ -465,7 +465,7 @@ namespace TORREBEX.WPF.Controls
                    }
                }
 
-
+               keyArgs.Handled = !string.IsNullOrEmpty(keyString);
            }
 
 
@@ -1251,7 +1251,7 @@ namespace TORREBEX.WPF.Controls
                    lock (this) /* lock the inputToken */
                    {
                        //InputToken toUpper
-                       if (CapsLockStatus)
+                       if (CapsLockStatus && inputToken >= 'a' && inputToken <= 'z')
                        {
                            //A asc 65,a asc 97
                            inputToken = (char)(inputToken - 32);
@@ -1324,7 +1324,7 @@ namespace TORREBEX.WPF.Controls
                lock (this)
                {
                    //InputToken toUpper
-                   if (CapsLockStatus)
+                   if (CapsLockStatus && inputToken >= 'a' && inputToken <= 'z')
                    {
                        //A asc 65,a asc 97
                        inputToken = (char)(inputToken - 32);
