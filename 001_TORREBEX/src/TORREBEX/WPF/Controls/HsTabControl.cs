@@ -140,7 +140,9 @@ namespace TORREBEX.WPF.Controls
 					{
 						TabItem ti = item as TabItem;
 						ti.AllowDrop = true;
+						ti.PreviewMouseMove -= new MouseEventHandler(BaseTabItem_MouseMove);
 						ti.PreviewMouseMove += new MouseEventHandler(BaseTabItem_MouseMove);
+						ti.DragOver -= new DragEventHandler(BaseTabItem_DragOver);
 						ti.DragOver += new DragEventHandler(BaseTabItem_DragOver);
 						// Only Visible items are listed here, while the Add branch below also
 						// accepts Hidden ones.
@@ -177,11 +179,10 @@ namespace TORREBEX.WPF.Controls
 		/// <param name="e"><see cref="NotifyCollectionChangedEventArgs"/> 包含事件数据。</param>
 		protected override void OnItemsChanged(NotifyCollectionChangedEventArgs e)
 		{
-			// While a drag reorder is running, base.OnItemsChanged is skipped too, not only the
-			// _nodes sync.
+			// While a drag reorder is running, only the _nodes sync is skipped.
+			base.OnItemsChanged(e);
 			if (_isExceptItemsChange)
 				return;
-			base.OnItemsChanged(e);
 			switch (e.Action)
 			{
 				case NotifyCollectionChangedAction.Reset:
@@ -202,6 +203,15 @@ namespace TORREBEX.WPF.Controls
 					{
 						foreach (object item in e.NewItems)
 						{
+							if (item is TabItem)
+							{
+								TabItem added = item as TabItem;
+								added.AllowDrop = true;
+								added.PreviewMouseMove -= new MouseEventHandler(BaseTabItem_MouseMove);
+								added.PreviewMouseMove += new MouseEventHandler(BaseTabItem_MouseMove);
+								added.DragOver -= new DragEventHandler(BaseTabItem_DragOver);
+								added.DragOver += new DragEventHandler(BaseTabItem_DragOver);
+							}
 							if (item is TabItem && !(item as TabItem).Visibility.Equals(Visibility.Collapsed))
 							{
 								int index = Items.IndexOf(item);
@@ -410,10 +420,14 @@ namespace TORREBEX.WPF.Controls
 				// The flag makes OnItemsChanged skip this Remove/Insert pair, so _nodes is not
 				// emptied of and refilled with the dragged item. Its order is updated by the Move
 				// call below instead.
+				bool wasSelected = tiSource.IsSelected;
 				_isExceptItemsChange = true;
 				Items.Remove(tiSource);
 				Items.Insert(targetIndex, tiSource);
 				_isExceptItemsChange = false;
+				// Removing the selected tab moves the selection away, so it is given back.
+				if (wasSelected)
+					SelectedItem = tiSource;
 				if (_moreButton != null)
 				{
 					_nodes = _moreButton.ItemsSource as ObservableCollection<object>;
