@@ -381,6 +381,10 @@ namespace TORREBEX.WPF.Controls
 
             Loaded += new RoutedEventHandler(HsTile_Loaded);
 
+            Unloaded -= new RoutedEventHandler(HsTile_Unloaded);
+
+            Unloaded += new RoutedEventHandler(HsTile_Unloaded);
+
         }
 
 
@@ -388,6 +392,15 @@ namespace TORREBEX.WPF.Controls
         //是否已加载资源
 
         private bool mIsLoaded = false;
+
+        //当前轮换线程
+        private volatile Thread mWorker;
+
+        void HsTile_Unloaded(object sender, RoutedEventArgs e)
+        {
+            mIsLoaded = false;
+            mWorker = null;
+        }
 
         /// <summary>
         /// Loaded can fire again each time the tile re-enters the visual tree, so the flag keeps it
@@ -406,6 +419,8 @@ namespace TORREBEX.WPF.Controls
 
             // A background thread does not keep the process alive when the application shuts down.
             t.IsBackground = true;
+
+            mWorker = t;
 
             t.Start();
 
@@ -487,7 +502,7 @@ namespace TORREBEX.WPF.Controls
 
         {
 
-            while (true)
+            while (mWorker == Thread.CurrentThread)
 
             {
 
@@ -512,6 +527,8 @@ namespace TORREBEX.WPF.Controls
 
                 // A negative interval other than -1 ms makes Sleep throw on this thread.
                 Thread.Sleep(intv);
+
+                if (mWorker != Thread.CurrentThread) break;
 
                 // Translate reads dependency properties and ActualHeight and starts an animation,
                 // so it has to run on the UI thread.
