@@ -669,11 +669,11 @@ namespace TORREBEX.WPF.Controls
             }
 
             // Creates a CheckedItems list only when none is bound. It uses the runtime type of the
-            // items source, which needs a public parameterless constructor and must implement
-            // IList, or the result of the cast is null.
+            // items source when that type has a public parameterless constructor, otherwise a
+            // List<object>; that type must implement IList, or the result of the cast is null.
             if (CheckedItems == null)
             {
-                if (this.ItemsSource != null)
+                if (this.ItemsSource != null && this.ItemsSource.GetType().GetConstructor(Type.EmptyTypes) != null)
                     CheckedItems = Activator.CreateInstance(this.ItemsSource.GetType()) as IList;
                 else
                     CheckedItems = new List<object>();
@@ -739,7 +739,8 @@ namespace TORREBEX.WPF.Controls
                         List<object> listChildItems = tvItem.CollectNodesByGradeName(tvItem.DataContext, itemsSourcePath);
                         foreach (var children in listChildItems)
                         {
-                            CheckedItems.Add(children);
+                            if (!CheckedItems.Contains(children))
+                                CheckedItems.Add(children);
                         }
                     }
                 }
