@@ -420,7 +420,7 @@ namespace TORREBEX.WPF.Controls
 			List<HsTreeViewItem> list = GetChildItems(true);
 			foreach (HsTreeViewItem item in list)
 			{
-				item.Visibility = System.Windows.Visibility.Visible;
+				item.Visibility = visible ? System.Windows.Visibility.Visible : System.Windows.Visibility.Collapsed;
 			}
 		}
 	}
