@@ -115,7 +115,7 @@ namespace TORREBEX.WPF.Controls
 
             // A zero for year, month or day would give an invalid date, so the date is returned
             // unchanged.
-            if (value == 0 && (Pattern.Contains("Y") || Pattern.Contains("M") || Pattern.Contains("d")))
+            if (value == 0 && (Pattern.Contains("y") || Pattern.Contains("M") || Pattern.Contains("d")))
                 return date;
 
             int _year = date.Year;
@@ -126,7 +126,7 @@ namespace TORREBEX.WPF.Controls
             int _sec = date.Second;
 
             // flat additive
-            if (Pattern.Contains("Y"))
+            if (Pattern.Contains("y"))
                 _year = (append) ? date.Year + value : value;
             else if (Pattern.Contains("M"))
                 _month = (append) ? date.Month + value : value;
@@ -164,7 +164,7 @@ namespace TORREBEX.WPF.Controls
 
             // For year or month changes the day is clamped to the last day of the new month, e.g.
             // 31 March to February 2023 gives 28.
-            if (Pattern.Contains("Y") || Pattern.Contains("M"))
+            if (Pattern.Contains("y") || Pattern.Contains("M"))
             {
                 if (_day > DateTime.DaysInMonth(_year, _month) || _day < 1)
                     _day = DateTime.DaysInMonth(_year, _month);
@@ -225,9 +225,6 @@ namespace TORREBEX.WPF.Controls
 
             switch (Pattern)
             {
-                case "yyyy":
-                case "MM":
-                case "dd":
                 case "tt":
                 case "fff":
                     return false;                               // cannot incremental by UP, DOWN, 0-9
