@@ -14,7 +14,7 @@ namespace TORREBEX.WPF.Controls
     {
         /// <summary>
         /// Each button maps to its comma-separated ControlNames text; entries are added on first
-        /// set and never removed, so the dictionary keeps every button that ever had a value.
+        /// set, removed when the button is unloaded and restored when it is loaded again.
         /// </summary>
         static Dictionary<DependencyObject, string> dicButtons = new Dictionary<DependencyObject, string>();
         /// <summary>
@@ -115,14 +115,15 @@ namespace TORREBEX.WPF.Controls
                 // 获取需要验证的控件名称
                 if (e.Property == ControlNamesProperty)
                 {
-                    // The registered default is an empty string, so NewValue is expected to be
-                    // non-null here; an empty value is stored and later makes StartValidations
+                    // The registered default is an empty string, and a null value is stored as an
+                    // empty string; an empty value is stored and later makes StartValidations
                     // return early.
-                    var value = e.NewValue.ToString();
+                    var value = Convert.ToString(e.NewValue);
                     if (dicButtons.ContainsKey(btn))
                         dicButtons[btn] = value;
                     else
                         dicButtons.Add(btn, value);
+                    TrackButtonLifetime(btn);
                 }
 
                 // 获取是否开始验证
@@ -163,13 +164,38 @@ namespace TORREBEX.WPF.Controls
 
                 if (e.Property == LayoutNameProperty)
                 {
-                    var value = e.NewValue.ToString();
+                    var value = Convert.ToString(e.NewValue);
                     if (dicButtonLayouts.ContainsKey(btn))
                         dicButtonLayouts[btn] = value;
                     else
                         dicButtonLayouts.Add(btn, value);
+                    TrackButtonLifetime(btn);
                 }
             }
+        }
+
+        private static void TrackButtonLifetime(Button btn)
+        {
+            btn.Unloaded -= OnButtonUnloaded;
+            btn.Unloaded += OnButtonUnloaded;
+            btn.Loaded -= OnButtonLoaded;
+            btn.Loaded += OnButtonLoaded;
+        }
+
+        private static void OnButtonUnloaded(object sender, RoutedEventArgs e)
+        {
+            var btn = (DependencyObject)sender;
+            dicButtons.Remove(btn);
+            dicButtonLayouts.Remove(btn);
+        }
+
+        private static void OnButtonLoaded(object sender, RoutedEventArgs e)
+        {
+            var btn = (DependencyObject)sender;
+            if (DependencyPropertyHelper.GetValueSource(btn, ControlNamesProperty).BaseValueSource != BaseValueSource.Default)
+                dicButtons[btn] = Convert.ToString(GetControlNames(btn));
+            if (DependencyPropertyHelper.GetValueSource(btn, LayoutNameProperty).BaseValueSource != BaseValueSource.Default)
+                dicButtonLayouts[btn] = Convert.ToString(GetLayoutName(btn));
         }
 
         #region 验证处理
