@@ -30,9 +30,10 @@ internal static class VisualTreeFinder
             // matches only if ChildNames holds an empty entry.
             if (child != null && ChildNames.Contains(child.GetValue(FrameworkElement.NameProperty).ToString()))
             {
-                // Dictionary.Add throws if a name that is already stored is met again in another
-                // branch before the early return.
-                dict.Add(child.GetValue(FrameworkElement.NameProperty).ToString(), child);
+                // A name that is already stored, met again in another branch before the early
+                // return, is skipped.
+                if (!dict.ContainsKey(child.GetValue(FrameworkElement.NameProperty).ToString()))
+                    dict.Add(child.GetValue(FrameworkElement.NameProperty).ToString(), child);
                 if (dict.Count == ChildNames.Count)
                     return dict;
 
@@ -42,7 +43,7 @@ internal static class VisualTreeFinder
                 List<KeyValuePair<String, DependencyObject>> rtn = FindNamedChildren(child, ChildNames).ToList();                    
                 if (rtn.Count != 0)
                 {
-                    rtn.ForEach(x => dict.Add(x.Key, x.Value));
+                    rtn.ForEach(x => { if (!dict.ContainsKey(x.Key)) dict.Add(x.Key, x.Value); });
                 }
                 if (dict.Count == ChildNames.Count)
                     return dict;
@@ -56,7 +57,7 @@ internal static class VisualTreeFinder
                 List<KeyValuePair<String, DependencyObject>> rtn = FindNamedChildren(child, ChildNames).ToList();
                 if (rtn.Count != 0)
                 {
-                    rtn.ForEach(x => dict.Add(x.Key, x.Value));
+                    rtn.ForEach(x => { if (!dict.ContainsKey(x.Key)) dict.Add(x.Key, x.Value); });
                 }
                 if (dict.Count == ChildNames.Count)
                     return dict;
