@@ -426,7 +426,7 @@ namespace TORREBEX.Controls.Helper
 
                 filletStyleUI.Start(editorService, value);
                 editorService.DropDownControl(filletStyleUI);
-                value = (FilletStyle)filletStyleUI.Value;
+                value = filletStyleUI.Value;
                 filletStyleUI.End();
             }
             return value;

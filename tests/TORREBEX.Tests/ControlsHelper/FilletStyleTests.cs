@@ -82,6 +82,8 @@ namespace TORREBEX.Tests.ControlsHelper
                 ((Button)ui.Controls["btnCancel"]).PerformClick();
             };
             Assert.Equal(FilletStyle.EllipseTop, editor.EditValue(null, service, FilletStyle.EllipseTop));
+            // Several objects with differing styles give null, which a cancel keeps.
+            Assert.Null(editor.EditValue(null, service, null));
         }
 
         [Fact]
