@@ -30,9 +30,9 @@ namespace VisualTreeUtil
 				// default, so an empty name matches only when names holds an empty string.
 				if (child != null && names.Contains(child.GetValue(FrameworkElement.NameProperty).ToString()) == true)
 				{
-					// Add throws if two elements in the subtree carry the same requested name, so
-					// duplicate names under one parent are not tolerated.
-					collector.dict.Add(child.GetValue(FrameworkElement.NameProperty).ToString(), child);
+					// A name that is already stored, met again in another branch, is skipped.
+					if (!collector.dict.ContainsKey(child.GetValue(FrameworkElement.NameProperty).ToString()))
+						collector.dict.Add(child.GetValue(FrameworkElement.NameProperty).ToString(), child);
 					// Stopping once the count equals names.Count assumes names has no duplicates;
 					// with a repeated entry the count is never reached and the whole tree is
 					// walked.
@@ -151,13 +151,15 @@ namespace VisualTreeUtil
 			[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 			internal void AddNestedEntry(KeyValuePair<string, DependencyObject> x)
 			{
-				dict.Add(x.Key, x.Value);
+				if (!dict.ContainsKey(x.Key))
+					dict.Add(x.Key, x.Value);
 			}
 
 			[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 			internal void AddNamedEntry(KeyValuePair<string, DependencyObject> x)
 			{
-				dict.Add(x.Key, x.Value);
+				if (!dict.ContainsKey(x.Key))
+					dict.Add(x.Key, x.Value);
 			}
 		}
 	}
