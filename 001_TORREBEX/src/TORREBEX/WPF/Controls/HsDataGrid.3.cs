@@ -427,8 +427,8 @@ namespace TORREBEX.WPF.Controls
         protected override void OnPreviewKeyDown(KeyEventArgs e)
         {
             base.OnPreviewKeyDown(e);
-            // Only the left Ctrl key is checked.
-            if (e.Key == Key.C && e.KeyboardDevice.IsKeyDown(Key.LeftCtrl))
+            // Either Ctrl key counts.
+            if (e.Key == Key.C && (e.KeyboardDevice.Modifiers & ModifierKeys.Control) == ModifierKeys.Control)
             {
                 if (IsShieldCopy)
                 {
