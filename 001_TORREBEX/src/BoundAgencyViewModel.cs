@@ -7,7 +7,7 @@
 /// The bindable property is stored and read through the base class helpers, keyed by the property
 /// expression.
 /// </summary>
-internal class BoundAgencyViewModel : hFiyNKrKnaJUS332UjR.dM7HljrIacV6YHTABU8
+internal class BoundAgencyViewModel : ObservableModels.ObservableBase
 {
     #region Property
 
@@ -17,9 +17,9 @@ internal class BoundAgencyViewModel : hFiyNKrKnaJUS332UjR.dM7HljrIacV6YHTABU8
         // The lambda names the property to the base class getter; renaming the property changes
         // the key it uses.
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        get { return this.FK1D8DKKDM(() => AgencyData); }
+        get { return this.GetProperty(() => AgencyData); }
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        set { this.mdhDy30rSa(() => AgencyData, value); }
+        set { this.SetProperty(() => AgencyData, value); }
     }
 
     #endregion
