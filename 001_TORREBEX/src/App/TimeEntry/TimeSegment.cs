@@ -80,7 +80,7 @@ namespace App.TimeEntry
             }
             else
             {
-                this.DisplayText = string.Format("{0}{1}", (object)this.DisplayText, (object)numVal);
+                this.DisplayText = string.Format("{0}{1}", this.DisplayText, numVal);
                 this.GetTimer().Timer.Stop();
             }
             this.LastEditTime = DateTime.Now;
@@ -97,7 +97,7 @@ namespace App.TimeEntry
             this.LastEditTime = DateTime.MinValue;
             this.timer = new TORREBEX.WPF.Controls.DelayTimerControl(new TimeSpan(0, 0, 2));
             this.editor = utilityProvider;
-            this.editor.add_ValueChanged(new EventHandler(this.OnValueChanged));
+            this.editor.ValueChanged += new EventHandler(this.OnValueChanged);
             this.SetFormat(keydatefmt);
             this.Index = pos;
             this.Length = this.GetFormat().Length;
@@ -131,7 +131,7 @@ namespace App.TimeEntry
         /// Any outside change to the value drops the pending typed text, so the next digit starts a
         /// new entry.
         /// </summary>
-        private void OnValueChanged(object a, System.EventArgs b) => this.DisplayText = (string) null;
+        private void OnValueChanged(object sender, System.EventArgs e) => this.DisplayText = null;
 
         internal DateTime AdjustDateTime(DateTime value, int amt, bool rollover)
         {
@@ -240,7 +240,7 @@ namespace App.TimeEntry
             }
         }
 
-        public override string ToString() => string.Format("<KeyDateFmt '{0}'@{1}>", (object)this.GetFormat(), (object)this.Index);
+        public override string ToString() => string.Format("<KeyDateFmt '{0}'@{1}>", this.GetFormat(), this.Index);
 
         /// <summary>
         /// bonusLength carries the total growth of earlier parts of the same text, so each part

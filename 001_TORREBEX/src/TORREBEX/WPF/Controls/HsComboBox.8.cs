@@ -16,7 +16,7 @@ namespace TORREBEX.WPF.Controls
     {
         #region Checked操作
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void ApplyCheckAll(bool? a)
+        private void ApplyCheckAll(bool? isChecked)
         {
             if (checkAllGuard)
                 return;
@@ -43,24 +43,24 @@ namespace TORREBEX.WPF.Controls
                 {
                     List<CheckableItem> checkedLogModels = new List<CheckableItem>();
 
-                    Dictionary<object, int> ddd = new Dictionary<object, int>();
-                    int cou = 0;
-                    foreach (CheckableItem tttt in itemsView as ListCollectionView)
+                    Dictionary<object, int> newlyCheckedData = new Dictionary<object, int>();
+                    int order = 0;
+                    foreach (CheckableItem item in itemsView as ListCollectionView)
                     {
-                        tttt.IsChecked = true;
+                        item.IsChecked = true;
 
                         // Entries already present in ItemTextCache count as checked and are
                         // neither re-registered nor reported again.
-                        if (!ItemTextCache.ContainsKey(tttt))
+                        if (!ItemTextCache.ContainsKey(item))
                         {
                             // Only the first occurrence of each Data value is kept, so duplicate
                             // data adds one entry to CheckedItems.
-                            if (tttt.Data != null && !ddd.ContainsKey(tttt.Data))
-                                ddd.Add(tttt.Data, cou);//添加
-                            cou++;
+                            if (item.Data != null && !newlyCheckedData.ContainsKey(item.Data))
+                                newlyCheckedData.Add(item.Data, order);//添加
+                            order++;
 
-                            RegisterCheckItem(tttt.Key, tttt);
-                            checkedLogModels.Add(tttt);
+                            RegisterCheckItem(item.Key, item);
+                            checkedLogModels.Add(item);
                         }
                     }
 
@@ -72,16 +72,16 @@ namespace TORREBEX.WPF.Controls
 
                     // Lookup of data already in CheckedItems so the merge below appends only new
                     // values; a repeated non-null value in CheckedItems would make Add throw here.
-                    Dictionary<object, int> dddd = new Dictionary<object, int>();
+                    Dictionary<object, int> checkedData = new Dictionary<object, int>();
                     foreach (var x in CheckedItems)
                     {
                         if (x != null)
-                            dddd.Add(x, 0);
+                            checkedData.Add(x, 0);
                     }
 
-                    foreach (var i in ddd.Keys)
+                    foreach (var i in newlyCheckedData.Keys)
                     {
-                        if (i != null && !dddd.ContainsKey(i))
+                        if (i != null && !checkedData.ContainsKey(i))
                         {
                             CheckedItems.Add(i);
                         }
@@ -133,15 +133,15 @@ namespace TORREBEX.WPF.Controls
                     }
                     else
                     {
-                        foreach (CheckableItem t2 in itemsView as ListCollectionView)
+                        foreach (CheckableItem item in itemsView as ListCollectionView)
                         {
-                            if (!t2.IsChecked)
+                            if (!item.IsChecked)
                                 continue;
-                            t2.IsChecked = false;
-                            if (ItemTextCache.ContainsKey(t2))
+                            item.IsChecked = false;
+                            if (ItemTextCache.ContainsKey(item))
                             {
-                                checkedLogModels.Add(t2);
-                                RemoveFromCheckedKeys(t2);
+                                checkedLogModels.Add(item);
+                                RemoveFromCheckedKeys(item);
                             }
                         }
                     }
@@ -361,21 +361,21 @@ namespace TORREBEX.WPF.Controls
 
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void HandleDeleteItem(object dddd)
+        private void HandleDeleteItem(object element)
         {
             HsDeleteItemEventArgs ee = new HsDeleteItemEventArgs();
 
             // Plain string items are removed from the source collection, which must be an
             // ObservableCollection<string> or the cast throws.
-            if (((FrameworkElement)dddd).DataContext.GetType() == typeof(string))
+            if (((FrameworkElement)element).DataContext.GetType() == typeof(string))
             {
-                string obj = (string)((FrameworkElement)dddd).DataContext;
+                string obj = (string)((FrameworkElement)element).DataContext;
                 ee.Key = obj;
                 ((ObservableCollection<string>)ItemsSource).Remove(obj);
             }
-            else if (((FrameworkElement)dddd).DataContext.GetType() == typeof(CheckableItem))
+            else if (((FrameworkElement)element).DataContext.GetType() == typeof(CheckableItem))
             {
-                CheckableItem obj = (CheckableItem)((FrameworkElement)dddd).DataContext;
+                CheckableItem obj = (CheckableItem)((FrameworkElement)element).DataContext;
                 if (obj == null)
                     return;
 
@@ -386,14 +386,14 @@ namespace TORREBEX.WPF.Controls
 
                 // Records whether the item was checked before removal, because RemoveCheckedItem
                 // changes that state.
-                bool ccc = false;
+                bool wasChecked = false;
                 if (ItemTextCache != null && ItemTextCache.ContainsKey(obj))
-                    ccc = true;
+                    wasChecked = true;
 
                 RemoveCheckedItem(obj.Key, obj);
 
                 // The display text is rebuilt only for a checked item without children.
-                if (!obj.CheckHaveClidren() & ccc)
+                if (!obj.CheckHaveClidren() & wasChecked)
                     SetDisplayText(BuildDisplayText());
 
                 UpdateSelectAllCheckBox();

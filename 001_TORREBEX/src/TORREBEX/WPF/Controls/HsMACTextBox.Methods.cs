@@ -76,14 +76,14 @@ namespace TORREBEX.WPF.Controls
         /// Preview Key Down事件
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void txt_PreviewKeyDown(object a, System.Windows.Input.KeyEventArgs b)
+        private void txt_PreviewKeyDown(object sender, System.Windows.Input.KeyEventArgs e)
         {
-            TextBox txt = a as TextBox;
+            TextBox txt = sender as TextBox;
 
             // Either Ctrl key counts. A clipboard string that isn't a strict six-group
             // address is dropped, but Handled is still set, so no partial paste reaches a single
             // group.
-            if (b.Key == System.Windows.Input.Key.V && (System.Windows.Input.Keyboard.Modifiers & System.Windows.Input.ModifierKeys.Control) == System.Windows.Input.ModifierKeys.Control)
+            if (e.Key == System.Windows.Input.Key.V && (System.Windows.Input.Keyboard.Modifiers & System.Windows.Input.ModifierKeys.Control) == System.Windows.Input.ModifierKeys.Control)
             {
                 string textstring = string.Empty;
                 if (Clipboard.ContainsText())
@@ -93,13 +93,13 @@ namespace TORREBEX.WPF.Controls
                     {
                         SetMAC(textstring);
                     }
-                    b.Handled = true;
+                    e.Handled = true;
                 }
             }
 
             // Left at caret position 0 jumps to the end of the previous group. Handled stops the
             // default caret move, so the caret doesn't also step left inside the new box.
-            if (b.Key == System.Windows.Input.Key.Left)
+            if (e.Key == System.Windows.Input.Key.Left)
             {
                 // Raised around the Focus calls so txt_GotFocus places the caret instead of
                 // selecting all.
@@ -113,7 +113,7 @@ namespace TORREBEX.WPF.Controls
                             {
                                 txtFirstMAC.Focus();
                                 txtFirstMAC.SelectionStart = txtFirstMAC.Text.Length;
-                                b.Handled = true;
+                                e.Handled = true;
                             }
                             break;
                         }
@@ -123,7 +123,7 @@ namespace TORREBEX.WPF.Controls
                             {
                                 txtSecondMAC.Focus();
                                 txtSecondMAC.SelectionStart = txtSecondMAC.Text.Length;
-                                b.Handled = true;
+                                e.Handled = true;
                             }
                             break;
                         }
@@ -133,7 +133,7 @@ namespace TORREBEX.WPF.Controls
                             {
                                 txtThirdMAC.Focus();
                                 txtThirdMAC.SelectionStart = txtThirdMAC.Text.Length;
-                                b.Handled = true;
+                                e.Handled = true;
                             }
                             break;
                         }
@@ -143,7 +143,7 @@ namespace TORREBEX.WPF.Controls
                             {
                                 txtForthMAC.Focus();
                                 txtForthMAC.SelectionStart = txtForthMAC.Text.Length;
-                                b.Handled = true;
+                                e.Handled = true;
                             }
                             break;
                         }
@@ -153,7 +153,7 @@ namespace TORREBEX.WPF.Controls
                             {
                                 txtFifthMAC.Focus();
                                 txtFifthMAC.SelectionStart = txtFifthMAC.Text.Length;
-                                b.Handled = true;
+                                e.Handled = true;
                             }
                             break;
                         }
@@ -164,7 +164,7 @@ namespace TORREBEX.WPF.Controls
 
             // Right at the end of a group jumps to the start of the next one; the sixth group is
             // where it stops.
-            if (b.Key == System.Windows.Input.Key.Right)
+            if (e.Key == System.Windows.Input.Key.Right)
             {
                 inFocus = true;
                 switch (txt.Name)
@@ -175,7 +175,7 @@ namespace TORREBEX.WPF.Controls
                             {
                                 txtSecondMAC.Focus();
                                 txtSecondMAC.SelectionStart = 0;
-                                b.Handled = true;
+                                e.Handled = true;
                             }
                             break;
                         }
@@ -185,7 +185,7 @@ namespace TORREBEX.WPF.Controls
                             {
                                 txtThirdMAC.Focus();
                                 txtThirdMAC.SelectionStart = 0;
-                                b.Handled = true;
+                                e.Handled = true;
                             }
                             break;
                         }
@@ -195,7 +195,7 @@ namespace TORREBEX.WPF.Controls
                             {
                                 txtForthMAC.Focus();
                                 txtForthMAC.SelectionStart = 0;
-                                b.Handled = true;
+                                e.Handled = true;
                             }
                             break;
                         }
@@ -205,7 +205,7 @@ namespace TORREBEX.WPF.Controls
                             {
                                 txtFifthMAC.Focus();
                                 txtFifthMAC.SelectionStart = 0;
-                                b.Handled = true;
+                                e.Handled = true;
                             }
                             break;
                         }
@@ -215,7 +215,7 @@ namespace TORREBEX.WPF.Controls
                             {
                                 txtSixthMAC.Focus();
                                 txtSixthMAC.SelectionStart = 0;
-                                b.Handled = true;
+                                e.Handled = true;
                             }
                             break;
                         }
@@ -228,7 +228,7 @@ namespace TORREBEX.WPF.Controls
 
             // Back and Delete are treated the same: both move backwards to the previous group,
             // never forward.
-            if (b.Key == System.Windows.Input.Key.Back || b.Key == System.Windows.Input.Key.Delete)
+            if (e.Key == System.Windows.Input.Key.Back || e.Key == System.Windows.Input.Key.Delete)
             {
                 // An empty group just hands focus back to the previous group; nothing is deleted
                 // there.
@@ -240,31 +240,31 @@ namespace TORREBEX.WPF.Controls
                         case "PART_TxtSecondMAC":
                             {
                                 txtFirstMAC.Focus();
-                                b.Handled = true;
+                                e.Handled = true;
                                 break;
                             }
                         case "PART_TxtThirdMAC":
                             {
                                 txtSecondMAC.Focus();
-                                b.Handled = true;
+                                e.Handled = true;
                                 break;
                             }
                         case "PART_TxtForthMAC":
                             {
                                 txtThirdMAC.Focus();
-                                b.Handled = true;
+                                e.Handled = true;
                                 break;
                             }
                         case "PART_TxtFifthMAC":
                             {
                                 txtForthMAC.Focus();
-                                b.Handled = true;
+                                e.Handled = true;
                                 break;
                             }
                         case "PART_TxtSixthMAC":
                             {
                                 txtFifthMAC.Focus();
-                                b.Handled = true;
+                                e.Handled = true;
                                 break;
                             }
                         default: break;
@@ -280,42 +280,42 @@ namespace TORREBEX.WPF.Controls
                         case "PART_TxtFirstMAC":
                             {
                                 txtFirstMAC.Text = "";
-                                b.Handled = true;
+                                e.Handled = true;
                                 break;
                             }
                         case "PART_TxtSecondMAC":
                             {
                                 txtSecondMAC.Text = "";
                                 txtFirstMAC.Focus();
-                                b.Handled = true;
+                                e.Handled = true;
                                 break;
                             }
                         case "PART_TxtThirdMAC":
                             {
                                 txtThirdMAC.Text = "";
                                 txtSecondMAC.Focus();
-                                b.Handled = true;
+                                e.Handled = true;
                                 break;
                             }
                         case "PART_TxtForthMAC":
                             {
                                 txtForthMAC.Text = "";
                                 txtThirdMAC.Focus();
-                                b.Handled = true;
+                                e.Handled = true;
                                 break;
                             }
                         case "PART_TxtFifthMAC":
                             {
                                 txtFifthMAC.Text = "";
                                 txtForthMAC.Focus();
-                                b.Handled = true;
+                                e.Handled = true;
                                 break;
                             }
                         case "PART_TxtSixthMAC":
                             {
                                 txtSixthMAC.Text = "";
                                 txtFifthMAC.Focus();
-                                b.Handled = true;
+                                e.Handled = true;
                                 break;
                             }
                         default: break;
@@ -332,42 +332,42 @@ namespace TORREBEX.WPF.Controls
                         case "PART_TxtFirstMAC":
                             {
                                 txtFirstMAC.Text = "";
-                                b.Handled = true;
+                                e.Handled = true;
                                 break;
                             }
                         case "PART_TxtSecondMAC":
                             {
                                 txtSecondMAC.Text = "";
                                 txtFirstMAC.Focus();
-                                b.Handled = true;
+                                e.Handled = true;
                                 break;
                             }
                         case "PART_TxtThirdMAC":
                             {
                                 txtThirdMAC.Text = "";
                                 txtSecondMAC.Focus();
-                                b.Handled = true;
+                                e.Handled = true;
                                 break;
                             }
                         case "PART_TxtForthMAC":
                             {
                                 txtForthMAC.Text = "";
                                 txtThirdMAC.Focus();
-                                b.Handled = true;
+                                e.Handled = true;
                                 break;
                             }
                         case "PART_TxtFifthMAC":
                             {
                                 txtFifthMAC.Text = "";
                                 txtForthMAC.Focus();
-                                b.Handled = true;
+                                e.Handled = true;
                                 break;
                             }
                         case "PART_TxtSixthMAC":
                             {
                                 txtSixthMAC.Text = "";
                                 txtFifthMAC.Focus();
-                                b.Handled = true;
+                                e.Handled = true;
                                 break;
                             }
                         default: break;
@@ -380,38 +380,38 @@ namespace TORREBEX.WPF.Controls
         /// Key Down事件
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void txt_KeyDown(object a, System.Windows.Input.KeyEventArgs b)
+        private void txt_KeyDown(object sender, System.Windows.Input.KeyEventArgs e)
         {
-            TextBox txt = a as TextBox;
+            TextBox txt = sender as TextBox;
 
             // Tab is left alone so normal focus traversal still works.
-            if (b.Key != System.Windows.Input.Key.Tab)
+            if (e.Key != System.Windows.Input.Key.Tab)
             {
                 // Enter moves to the next group whatever its length. Handled stops the Return key
                 // from reaching the text box.
-                if (b.Key == System.Windows.Input.Key.Return)
+                if (e.Key == System.Windows.Input.Key.Return)
                 {
-                    b.Handled = true;
+                    e.Handled = true;
                     MoveToNext(txt);
                 }
                 else
                 {
                     //非数字禁止输入并且输入时禁止截取
-                    if ((b.Key >= System.Windows.Input.Key.D0 && b.Key <= System.Windows.Input.Key.D9) ||   //0-9
-                        (b.Key >= System.Windows.Input.Key.NumPad0 && b.Key <= System.Windows.Input.Key.NumPad9) ||  //Num
-                        (b.Key >= System.Windows.Input.Key.A && b.Key <= System.Windows.Input.Key.F))//A-F
+                    if ((e.Key >= System.Windows.Input.Key.D0 && e.Key <= System.Windows.Input.Key.D9) ||   //0-9
+                        (e.Key >= System.Windows.Input.Key.NumPad0 && e.Key <= System.Windows.Input.Key.NumPad9) ||  //Num
+                        (e.Key >= System.Windows.Input.Key.A && e.Key <= System.Windows.Input.Key.F))//A-F
                     {
                         //输入文本超过最大长度禁止输入
                         if (txt.Text.Length == 2 && txt.SelectedText.Length == 0)
                         {
                             // The group already has two characters and nothing is selected to
                             // overwrite, so the keystroke is blocked.
-                            b.Handled = true;
+                            e.Handled = true;
                         }
                     }
                     else
                     {
-                        b.Handled = true;
+                        e.Handled = true;
                     }
                 }
             }
@@ -421,9 +421,9 @@ namespace TORREBEX.WPF.Controls
         /// Text Changed事件
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void txt_TextChanged(object a, TextChangedEventArgs b)
+        private void txt_TextChanged(object sender, TextChangedEventArgs e)
         {
-            TextBox txt = a as TextBox;
+            TextBox txt = sender as TextBox;
             bool needSetCursorAtLast = false;
             // An emptied group only refreshes Text; no filtering or auto-advance is needed.
             if (txt.Text.Length == 0)
@@ -464,11 +464,11 @@ namespace TORREBEX.WPF.Controls
         /// Got Focus事件
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void txt_GotFocus(object a, RoutedEventArgs b)
+        private void txt_GotFocus(object sender, RoutedEventArgs e)
         {
             //IM禁用
             System.Windows.Input.InputMethod.Current.ImeState = System.Windows.Input.InputMethodState.Off;
-            TextBox txt = a as TextBox;
+            TextBox txt = sender as TextBox;
 
             if (txt.Text.Length != 0)
             {
@@ -478,7 +478,7 @@ namespace TORREBEX.WPF.Controls
             }
             // While focused, the box takes mouse clicks normally so the caret can be placed;
             // LostFocus re-attaches the blocking handler.
-            txt.PreviewMouseDown -= old_PreviewMouseDown;
+            txt.PreviewMouseDown -= txt_PreviewMouseDown;
 
             IsControlFocused = true;
         }
@@ -487,12 +487,12 @@ namespace TORREBEX.WPF.Controls
         /// Lost Focus事件
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void txt_LostFocus(object a, RoutedEventArgs b)
+        private void txt_LostFocus(object sender, RoutedEventArgs e)
         {
-            TextBox txt = a as TextBox;
+            TextBox txt = sender as TextBox;
 
             //Add preview mouse down again...
-            txt.PreviewMouseDown += old_PreviewMouseDown;
+            txt.PreviewMouseDown += txt_PreviewMouseDown;
 
             // Focus moving between the six groups keeps IsControlFocused true; it clears only when
             // focus leaves them all.
@@ -512,16 +512,16 @@ namespace TORREBEX.WPF.Controls
         /// Preview MouseDown
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void old_PreviewMouseDown(object a, System.Windows.Input.MouseButtonEventArgs b)
+        private void txt_PreviewMouseDown(object sender, System.Windows.Input.MouseButtonEventArgs e)
         {
             //禁用鼠标点击事件
-            TextBox txt = a as TextBox;
+            TextBox txt = sender as TextBox;
 
             //手动强制获取逻辑焦点
             txt.Focus();
             // Handling the press stops the first click from placing the caret, so GotFocus's
             // SelectAll selection survives.
-            b.Handled = true;
+            e.Handled = true;
         }
         #endregion
 
@@ -539,7 +539,7 @@ namespace TORREBEX.WPF.Controls
             txt.TextChanged += txt_TextChanged;
             txt.PreviewKeyDown += txt_PreviewKeyDown;
             txt.KeyDown += txt_KeyDown;
-            txt.PreviewMouseDown += old_PreviewMouseDown;
+            txt.PreviewMouseDown += txt_PreviewMouseDown;
             txt.LostFocus += txt_LostFocus;
             txt.GotFocus += txt_GotFocus;
             DataObject.AddPastingHandler(txt, txt_Pasting);
@@ -548,14 +548,14 @@ namespace TORREBEX.WPF.Controls
         /// <summary>
         /// Pasting事件：其他粘贴方式同样按六组拆分
         /// </summary>
-        private void txt_Pasting(object a, DataObjectPastingEventArgs b)
+        private void txt_Pasting(object sender, DataObjectPastingEventArgs e)
         {
-            string text = b.DataObject.GetData(DataFormats.UnicodeText) as string;
+            string text = e.DataObject.GetData(DataFormats.UnicodeText) as string;
             if (ValidMACFormat(text))
             {
                 SetMAC(text);
             }
-            b.CancelCommand();
+            e.CancelCommand();
         }
 
         /// <summary>

@@ -654,43 +654,43 @@ namespace TORREBEX.WPF.Controls
             }
         }
 
-        void HandleLoaded(object a, RoutedEventArgs b)
+        void HandleLoaded(object sender, RoutedEventArgs e)
         {
             // HandleLoaded arms select-all so the first focus after loading can select the text.
             IsSelectingAll = true;
             UpdateChineseAdorner();
         }
 
-        static void HandleEditorFocus(object a, RoutedEventArgs b)
+        static void HandleEditorFocus(object sender, RoutedEventArgs e)
         {
             if (GlobalSpinCounter == 2)
             {
-                b.Handled = true;
+                e.Handled = true;
                 GlobalSpinCounter = 0;
             }
 
-            HsNumericUpDown u = (HsNumericUpDown)a;
+            HsNumericUpDown u = (HsNumericUpDown)sender;
 
             if (u == null || u.valueTextBox == null)
                 return;
 
-            if (!b.Handled)
+            if (!e.Handled)
             {
                 // Without manual input the focus event is consumed, but the text may still be
                 // selected below.
                 if (!u.SupportManualInput)
-                    b.Handled = true;
+                    e.Handled = true;
 
                 if ((u.SupportManualInput || u.IsReadOnly) && u.valueTextBox != null)
                 {
                     // Focus landing on the control selects all when SelectAllOnFocus is set, or
                     // when SelectAllOnlyFocus and IsKeepSelectAllOnFocus are both set. Focus
                     // landing on the text box needs SelectAllOnFocus.
-                    if (b.OriginalSource == u && (u.SelectAllOnFocus || (u.SelectAllOnlyFocus && u.IsKeepSelectAllOnFocus)))
+                    if (e.OriginalSource == u && (u.SelectAllOnFocus || (u.SelectAllOnlyFocus && u.IsKeepSelectAllOnFocus)))
                     {
                         u.valueTextBox.SelectAll();
                     }
-                    else if (b.OriginalSource == u.valueTextBox && u.SelectAllOnFocus)
+                    else if (e.OriginalSource == u.valueTextBox && u.SelectAllOnFocus)
                     {
                         u.valueTextBox.SelectAll();
 
