@@ -529,7 +529,7 @@ namespace TORREBEX.WPF.Controls
         /// </summary>
         private object GetLoadingMaskVisibility()
         {
-            return (object)GetValue(LoadingMaskVisibilityProperty);
+            return GetValue(LoadingMaskVisibilityProperty);
         }
 
         /// <summary>
@@ -537,7 +537,7 @@ namespace TORREBEX.WPF.Controls
         /// </summary>
         private object GetLoadingMaskValue()
         {
-            return (object)GetValue(LoadingMaskValueProperty);
+            return GetValue(LoadingMaskValueProperty);
         }
 
         /// <summary>

@@ -204,7 +204,7 @@ namespace TORREBEX.WPF.Controls
         ]
         public static object GetFilterDisplayConverterParamter(DependencyObject obj)
         {
-            return (object)obj.GetValue(FilterDisplayConverterParamterProperty);
+            return obj.GetValue(FilterDisplayConverterParamterProperty);
         }
 
         /// <summary>

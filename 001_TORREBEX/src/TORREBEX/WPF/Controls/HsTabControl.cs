@@ -406,12 +406,10 @@ namespace TORREBEX.WPF.Controls
 			if (!AllowDragTabItem)
 				return;
 			TabItem ti = sender as TabItem;
-			IDataObject idataObj = new DataObject();
-			idataObj = e.Data;
+			IDataObject idataObj = e.Data;
 			if (idataObj.GetDataPresent(typeof(TabItem)))
 			{
-				TabItem tiSource = new TabItem();
-				tiSource = idataObj.GetData(typeof(TabItem)) as TabItem;
+				TabItem tiSource = idataObj.GetData(typeof(TabItem)) as TabItem;
 				if (ti.Equals(tiSource))
 					return;
 				if (!Items.Contains(tiSource))

@@ -258,8 +258,7 @@ namespace TORREBEX.WPF.Controls
             if (string.IsNullOrWhiteSpace(name))
                 return;
 
-            DependencyObject controlParent = null;
-            controlParent = VisualTreeUtil.VisualTreeFinder.FindParent<UserControl>(obj, null);
+            DependencyObject controlParent = VisualTreeUtil.VisualTreeFinder.FindParent<UserControl>(obj, null);
             if (controlParent == null)
                 controlParent = Window.GetWindow(obj);
             if (controlParent == null)
