@@ -69,8 +69,7 @@ namespace App.TimeEntry
             {
                 this.LastEditTime = DateTime.Now;
             }
-            TimeSpan timeSpan1 = DateTime.Now - this.LastEditTime;
-            double totalSeconds = timeSpan1.TotalSeconds;
+            double totalSeconds = (DateTime.Now - this.LastEditTime).TotalSeconds;
             // A fresh value starts when the text is already at least MinLength long, or when more
             // than TimeoutSeconds passed since the last digit; otherwise the digit is appended to
             // the pending text.

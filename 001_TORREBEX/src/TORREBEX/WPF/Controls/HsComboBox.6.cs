@@ -557,16 +557,16 @@ namespace TORREBEX.WPF.Controls
                 int selectIndex = editableTextBox.SelectionStart;
                 // The text is split at the caret so the keyword being typed is the one around the
                 // caret, not the last one typed. Example: text "ab,cd,ef" with the caret at 4
-                // gives testStr "ab,c" and testStr2 "d,ef", so index 2 and index1 1, and text
+                // gives beforeCaret "ab,c" and afterCaret "d,ef", so index 2 and index1 1, and text
                 // becomes Substring(3, 4 - 2 - 1 + 1) = "cd".
-                string testStr = t.Substring(0, selectIndex);
-                string testStr2 = t.Substring(selectIndex);
-                int index = testStr.LastIndexOf(SplitMark);
+                string beforeCaret = t.Substring(0, selectIndex);
+                string afterCaret = t.Substring(selectIndex);
+                int index = beforeCaret.LastIndexOf(SplitMark);
                 // A whitespace-only tail counts as having no following separator, so the keyword
                 // runs to the end of the text.
-                int index1 = string.IsNullOrWhiteSpace(testStr2) ? -1 : testStr2.IndexOf(SplitMark);
+                int index1 = string.IsNullOrWhiteSpace(afterCaret) ? -1 : afterCaret.IndexOf(SplitMark);
                 //从光标位置分别往前或往后判断直到遇到SplitMark的值。
-                text = index1 < 0 ? t.Substring(index + 1) : t.Substring(index + 1, testStr.Length - index - 1 + index1);
+                text = index1 < 0 ? t.Substring(index + 1) : t.Substring(index + 1, beforeCaret.Length - index - 1 + index1);
             }
 
             if (itemsView == null)
@@ -713,12 +713,12 @@ namespace TORREBEX.WPF.Controls
                 //截取鼠标移动后光标的输入位置  
                 //因为以输入顺序判断已经选中哪条记录，建议以光标最后位置判断已经选中哪条记录
                 int selectIndex = SearchTextBox.SelectionStart;
-                string testStr = findt.Substring(0, selectIndex);
-                string testStr2 = findt.Substring(selectIndex);
-                int index = testStr.LastIndexOf(SplitMark);
-                int index1 = string.IsNullOrWhiteSpace(testStr2) ? -1 : testStr2.IndexOf(SplitMark);
+                string beforeCaret = findt.Substring(0, selectIndex);
+                string afterCaret = findt.Substring(selectIndex);
+                int index = beforeCaret.LastIndexOf(SplitMark);
+                int index1 = string.IsNullOrWhiteSpace(afterCaret) ? -1 : afterCaret.IndexOf(SplitMark);
                 //从光标位置分别往前或往后判断直到遇到SplitMark的值。
-                text=index1 < 0 ? findt.Substring(index + 1) : findt.Substring(index + 1, testStr.Length - index - 1 + index1);
+                text=index1 < 0 ? findt.Substring(index + 1) : findt.Substring(index + 1, beforeCaret.Length - index - 1 + index1);
             }
 
             if (itemsView == null)

@@ -79,7 +79,7 @@ namespace TORREBEX.WPF.Controls
                 // from CreateExceptionBox.
                 if (this.IsExceptionMode)
                 {
-                    base.Loaded += new RoutedEventHandler(this.HsMessageBox_Loaded1);
+                    base.Loaded += new RoutedEventHandler(this.HsMessageBox_Loaded);
                 }
             }
             catch
@@ -88,7 +88,7 @@ namespace TORREBEX.WPF.Controls
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void HsMessageBox_Loaded1(object sender, RoutedEventArgs e)
+        private void HsMessageBox_Loaded(object sender, RoutedEventArgs e)
         {
             this.grid = this.GetTemplateChildSafely<Grid>("grid");
             if (this.grid != null)
@@ -338,7 +338,7 @@ namespace TORREBEX.WPF.Controls
             {
                 // With no owner given, the active Win32 window of this thread is used, if it is a
                 // WPF Window, so that the box centers over it and stays above it.
-                owner = GetActiveWindow1();
+                owner = GetActiveWpfWindow();
             }
             box.Owner = owner;
             if (owner != null)
@@ -386,7 +386,7 @@ namespace TORREBEX.WPF.Controls
             box.Title = caption;
             if (owner == null)
             {
-                owner = GetActiveWindow1();
+                owner = GetActiveWpfWindow();
             }
             box.Owner = owner;
             if (topMost)
@@ -428,7 +428,7 @@ namespace TORREBEX.WPF.Controls
             box.IsReverseButton = isReverseButton;
             if (owner == null)
             {
-                owner = GetActiveWindow1();
+                owner = GetActiveWpfWindow();
             }
             box.Owner = owner;
             if (topMost)
@@ -591,7 +591,7 @@ namespace TORREBEX.WPF.Controls
                 mbox.Title = caption;
                 if (owner == null)
                 {
-                    owner = GetActiveWindow1();
+                    owner = GetActiveWpfWindow();
                 }
                 mbox.Owner = owner;
                 if (owner != null)
@@ -635,7 +635,7 @@ namespace TORREBEX.WPF.Controls
                 mbox.Title = caption;
                 if (owner == null)
                 {
-                    owner = GetActiveWindow1();
+                    owner = GetActiveWpfWindow();
                 }
                 mbox.Owner = owner;
                 if (topMost)
@@ -802,7 +802,7 @@ namespace TORREBEX.WPF.Controls
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private static Window GetActiveWindow1()
+        private static Window GetActiveWpfWindow()
         {
             IntPtr hWnd = GetActiveWindow();
             // GetActiveWindow returns zero when this thread owns no active window. IsWindow

@@ -32,15 +32,15 @@ namespace TORREBEX.WPF.Controls
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private static object CoerceToMinimum(DependencyObject a, object b)
+        private static object CoerceToMinimum(DependencyObject d, object baseValue)
         {
             // Coerce callback that clamps a decimal value up to Minimum; values at or above
             // Minimum pass through unchanged. Example: with Minimum 5, a value of 3 becomes 5 and
             // a value of 7 stays 7.
-            decimal num = ((HsNumericUpDown)a).Minimum;
+            decimal num = ((HsNumericUpDown)d).Minimum;
             // The cast assumes the property being coerced is typed decimal; registering this
             // callback on any other property type throws InvalidCastException.
-            decimal newValue = (decimal)b;
+            decimal newValue = (decimal)baseValue;
             // Only the lower bound is enforced here; the comparison is strict, so a value equal to
             // Minimum is returned as is.
             if (newValue < num)
@@ -55,12 +55,12 @@ namespace TORREBEX.WPF.Controls
         /// typed is applied before later button or wheel steps use the new step size.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private static void OnIntervalPropertyChanged(DependencyObject a, DependencyPropertyChangedEventArgs b)
+        private static void OnIntervalPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             // The cast assumes the callback is registered on HsNumericUpDown itself; any other
             // owner type throws InvalidCastException.
-            HsNumericUpDown d = (HsNumericUpDown)a;
-            d.CommitKeyboardChange();
+            HsNumericUpDown c = (HsNumericUpDown)d;
+            c.CommitKeyboardChange();
         }
 
         [Description("获取或设置一个值，指示是否支持鼠标滚轮改变值。")]
@@ -147,13 +147,13 @@ namespace TORREBEX.WPF.Controls
         /// width to layout, matching the declared default of NaN.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private static object CoerceUpDownButtonsWidth(DependencyObject a, object b)
+        private static object CoerceUpDownButtonsWidth(DependencyObject d, object baseValue)
         {
             try
             {
                 // A value that is not a boxed double fails the cast and falls to the catch, which
                 // also yields NaN, so coercion never throws.
-                double value = (double)b;
+                double value = (double)baseValue;
                 // Zero and positive infinity are not negative and pass through; only values below
                 // zero are replaced.
                 if (value < 0.0) value = double.NaN;
@@ -186,17 +186,17 @@ namespace TORREBEX.WPF.Controls
         /// itself is read-only.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private static void OnSupportManualInputChanged(DependencyObject a, DependencyPropertyChangedEventArgs b)
+        private static void OnSupportManualInputChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             // OldValue and NewValue are compared as boxed objects, so this is a reference
             // comparison and is true even when both hold the same bool; the null check guards the
             // unboxing cast below.
-            if (b.OldValue != b.NewValue && b.NewValue != null)
+            if (e.OldValue != e.NewValue && e.NewValue != null)
             {
-                HsNumericUpDown c = (HsNumericUpDown)a;
+                HsNumericUpDown c = (HsNumericUpDown)d;
                 // The non-short-circuit OR on bools evaluates IsReadOnly as well; the box is
                 // writable only when manual input is on and IsReadOnly is false.
-                c.SetTextBoxReadOnly((!(bool)b.NewValue) | c.IsReadOnly);
+                c.SetTextBoxReadOnly((!(bool)e.NewValue) | c.IsReadOnly);
             }
         }
 
@@ -283,11 +283,11 @@ namespace TORREBEX.WPF.Controls
         /// turning it off never restores digits already removed.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private static void OnDisableDecimalsChanged(DependencyObject a, DependencyPropertyChangedEventArgs b)
+        private static void OnDisableDecimalsChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            HsNumericUpDown numericUpDown = (HsNumericUpDown)a;
+            HsNumericUpDown numericUpDown = (HsNumericUpDown)d;
             // A null Value is left alone, so an empty box stays empty rather than becoming zero.
-            if ((bool)b.NewValue && (numericUpDown.Value.HasValue))
+            if ((bool)e.NewValue && (numericUpDown.Value.HasValue))
             {
                 // Truncate rounds toward zero, not down. Example: 3.7 becomes 3 and -3.7 becomes
                 // -3.
@@ -328,13 +328,13 @@ namespace TORREBEX.WPF.Controls
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private static void OnChineseNumberVisibilityChanged(DependencyObject a, DependencyPropertyChangedEventArgs b)
+        private static void OnChineseNumberVisibilityChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             // Showing or hiding the Chinese numeral label is delegated to the adorner update, so
             // toggling the property takes effect immediately and does not wait for the next value
             // change.
-            HsNumericUpDown d = (HsNumericUpDown)a;
-            d.UpdateChineseAdorner();
+            HsNumericUpDown c = (HsNumericUpDown)d;
+            c.UpdateChineseAdorner();
         }
 
         /// <summary>
@@ -786,17 +786,17 @@ namespace TORREBEX.WPF.Controls
         /// IsLock 改变时按锁定状态刷新增减按钮的可用状态。
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private static void OnIsLockChanged(DependencyObject a, DependencyPropertyChangedEventArgs b)
+        private static void OnIsLockChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            ((HsNumericUpDown)a).ClearValueEditState();
+            ((HsNumericUpDown)d).ClearValueEditState();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private static void HandleDelayChanged(DependencyObject a, DependencyPropertyChangedEventArgs b)
+        private static void HandleDelayChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            HsNumericUpDown d = (HsNumericUpDown)a;
-            d.RaiseDelayChanged();
-            d.OnDelayChanged((int)b.OldValue, (int)b.NewValue);
+            HsNumericUpDown c = (HsNumericUpDown)d;
+            c.RaiseDelayChanged();
+            c.OnDelayChanged((int)e.OldValue, (int)e.NewValue);
         }
 
         /// <summary>
@@ -809,29 +809,29 @@ namespace TORREBEX.WPF.Controls
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private static void HandleSpeedupChanged(DependencyObject a, DependencyPropertyChangedEventArgs b)
+        private static void HandleSpeedupChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            ((HsNumericUpDown)a).OnSpeedupChanged((bool)b.OldValue, (bool)b.NewValue);
+            ((HsNumericUpDown)d).OnSpeedupChanged((bool)e.OldValue, (bool)e.NewValue);
         }
 
         /// <summary>
         /// 与 SupportManualInput 一起决定输入框是否只读。
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private static void HandleIsReadOnlyChanged(DependencyObject a, DependencyPropertyChangedEventArgs b)
+        private static void HandleIsReadOnlyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            HsNumericUpDown c = (HsNumericUpDown)a;
-            c.SetTextBoxReadOnly((bool)b.NewValue || !c.SupportManualInput);
+            HsNumericUpDown c = (HsNumericUpDown)d;
+            c.SetTextBoxReadOnly((bool)e.NewValue || !c.SupportManualInput);
         }
 
         /// <summary>
         /// 记下格式串中数字前后的文字（解析输入时去掉），并按新格式重新显示数值。
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private static void HandleStringFormatChanged(DependencyObject a, DependencyPropertyChangedEventArgs b)
+        private static void HandleStringFormatChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            HsNumericUpDown c = (HsNumericUpDown)a;
-            c.SplitValueText((string)b.NewValue);
+            HsNumericUpDown c = (HsNumericUpDown)d;
+            c.SplitValueText((string)e.NewValue);
             c.OnValueChanged(c.Value, c.Value);
         }
 
@@ -839,27 +839,27 @@ namespace TORREBEX.WPF.Controls
         /// StringFormat 为 null 时取空字符串。
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private static object CoerceEmptyString(DependencyObject a, object b)
+        private static object CoerceEmptyString(DependencyObject d, object baseValue)
         {
-            return b ?? string.Empty;
+            return baseValue ?? string.Empty;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private static void HandleValueChanged(DependencyObject a, DependencyPropertyChangedEventArgs b)
+        private static void HandleValueChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            ((HsNumericUpDown)a).OnValueChanged((decimal?)b.OldValue, (decimal?)b.NewValue);
+            ((HsNumericUpDown)d).OnValueChanged((decimal?)e.OldValue, (decimal?)e.NewValue);
         }
 
         /// <summary>
         /// 把数值限制在 Minimum 与 Maximum 之间；空值不变。
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private static object CoerceValueToRange(DependencyObject a, object b)
+        private static object CoerceValueToRange(DependencyObject d, object baseValue)
         {
-            if (b == null)
-                return b;
-            HsNumericUpDown c = (HsNumericUpDown)a;
-            decimal value = (decimal)b;
+            if (baseValue == null)
+                return baseValue;
+            HsNumericUpDown c = (HsNumericUpDown)d;
+            decimal value = (decimal)baseValue;
             if (value < c.Minimum)
                 return c.Minimum;
             if (value > c.Maximum)
@@ -871,23 +871,23 @@ namespace TORREBEX.WPF.Controls
         /// Minimum 改变后重新限制 Maximum 和 Value。
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private static void HandleMinimumChanged(DependencyObject a, DependencyPropertyChangedEventArgs b)
+        private static void HandleMinimumChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            HsNumericUpDown c = (HsNumericUpDown)a;
+            HsNumericUpDown c = (HsNumericUpDown)d;
             c.CoerceValue(MaximumProperty);
             c.CoerceValue(ValueProperty);
-            c.OnMinimumChanged((decimal)b.OldValue, (decimal)b.NewValue);
+            c.OnMinimumChanged((decimal)e.OldValue, (decimal)e.NewValue);
         }
 
         /// <summary>
         /// Maximum 改变后重新限制 Value。
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private static void HandleMaximumChanged(DependencyObject a, DependencyPropertyChangedEventArgs b)
+        private static void HandleMaximumChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            HsNumericUpDown c = (HsNumericUpDown)a;
+            HsNumericUpDown c = (HsNumericUpDown)d;
             c.CoerceValue(ValueProperty);
-            c.OnMaximumChanged((decimal)b.OldValue, (decimal)b.NewValue);
+            c.OnMaximumChanged((decimal)e.OldValue, (decimal)e.NewValue);
         }
         #endregion
         #region 事件

@@ -1009,72 +1009,72 @@ namespace TORREBEX.WPF.Controls {
         /// PageSize therefore never reaches 0, and the divisions by it in the page-count formula
         /// stay defined.
         /// </summary>
-        private static object CoercePageSize(DependencyObject a, object b)
+        private static object CoercePageSize(DependencyObject d, object baseValue)
         {
-            var pagination = a as HsPagination;
+            var pagination = d as HsPagination;
             if (pagination == null) {
                 return PageSizeProperty.DefaultMetadata.DefaultValue;
             }
-            uint parsedValue0;
-            if (!uint.TryParse(b.ToString(), out parsedValue0) || parsedValue0 < 1)
+            uint parsedValue;
+            if (!uint.TryParse(baseValue.ToString(), out parsedValue) || parsedValue < 1)
             {
                 return pagination.PageSize;
             }
-            return b;
+            return baseValue;
         }
 
         /// <summary>
         /// At least one numbered button must be shown. A smaller value keeps the previous
         /// MaxPageCount.
         /// </summary>
-        private static object CoerceMaxPageCount(DependencyObject a, object b)
+        private static object CoerceMaxPageCount(DependencyObject d, object baseValue)
         {
-            var pagination = a as HsPagination;
+            var pagination = d as HsPagination;
             if (pagination == null) {
                 return MaxPageCountProperty.DefaultMetadata.DefaultValue;
             }
-            int parsedValue0;
-            if (!int.TryParse(b.ToString(), out parsedValue0) || parsedValue0 < 1)
+            int parsedValue;
+            if (!int.TryParse(baseValue.ToString(), out parsedValue) || parsedValue < 1)
             {
                 return pagination.MaxPageCount;
             }
-            return b;
+            return baseValue;
         }
 
         /// <summary>
         /// A negative record count keeps the previous value, so the page-count formula only sees
         /// values of 0 or more.
         /// </summary>
-        private static object CoerceRecordCount(DependencyObject a, object b)
+        private static object CoerceRecordCount(DependencyObject d, object baseValue)
         {
-            var pagination = a as HsPagination;
+            var pagination = d as HsPagination;
             if (pagination == null) {
                 return RecordCountProperty.DefaultMetadata.DefaultValue;
             }
-            int parsedValue0;
-            if (!int.TryParse(b.ToString(), out parsedValue0) || parsedValue0 < 0)
+            int parsedValue;
+            if (!int.TryParse(baseValue.ToString(), out parsedValue) || parsedValue < 0)
             {
                 return pagination.RecordCount;
             }
-            return b;
+            return baseValue;
         }
 
         /// <summary>
         /// Null, empty, or any entry of 0 is rejected as a whole, and the current collection is
         /// kept. The combo therefore always has at least one size of 1 or more.
         /// </summary>
-        private static object CoercePageSizeCollection(DependencyObject a, object b)
+        private static object CoercePageSizeCollection(DependencyObject d, object baseValue)
         {
-            var pagination = a as HsPagination;
+            var pagination = d as HsPagination;
             if (pagination == null) {
                 return PageSizeCollectionProperty.DefaultMetadata.DefaultValue;
             }
-            var pageSizeCollection0 = b as uint[];
-            if (pageSizeCollection0 == null || pageSizeCollection0.Length == 0 || pageSizeCollection0.Any(c => c < 1))
+            var pageSizes = baseValue as uint[];
+            if (pageSizes == null || pageSizes.Length == 0 || pageSizes.Any(c => c < 1))
             {
                 return pagination.PageSizeCollection;
             }
-            return b;
+            return baseValue;
         }
 
         /// <summary>
@@ -1082,70 +1082,70 @@ namespace TORREBEX.WPF.Controls {
         /// with 10 pages becomes 10. The clamp uses PageCount at the moment of setting. Coercion is
         /// not re-run when PageCount shrinks later.
         /// </summary>
-        private static object CoerceCurrentPageIndex(DependencyObject a, object b)
+        private static object CoerceCurrentPageIndex(DependencyObject d, object baseValue)
         {
-            var pagination = a as HsPagination;
+            var pagination = d as HsPagination;
             if (pagination == null) {
-                return b;
+                return baseValue;
             }
-            int parsedValue0;
-            if (!int.TryParse(b.ToString(), out parsedValue0))
+            int parsedValue;
+            if (!int.TryParse(baseValue.ToString(), out parsedValue))
             {
-                return b;
+                return baseValue;
             }
-            if (parsedValue0 < 1)
+            if (parsedValue < 1)
             {
                 return 1;
             }
-            if (parsedValue0 > pagination.PageCount)
+            if (parsedValue > pagination.PageCount)
             {
                 return pagination.PageCount;
             }
-            return b;
+            return baseValue;
         }
 
         /// <summary>
         /// A non-numeric or non-positive width falls back to the registered default of 54, not to
         /// the previous value.
         /// </summary>
-        private static object CoercePageIndexBoxMaxWidth(DependencyObject a, object b)
+        private static object CoercePageIndexBoxMaxWidth(DependencyObject d, object baseValue)
         {
-            var pagination = a as HsPagination;
+            var pagination = d as HsPagination;
             if (pagination == null) {
                 return PageIndexBoxMaxWidthProperty.DefaultMetadata.DefaultValue;
             }
-            int parsedValue0;
-            if (!int.TryParse(b.ToString(), out parsedValue0))
+            int parsedValue;
+            if (!int.TryParse(baseValue.ToString(), out parsedValue))
             {
                 return PageIndexBoxMaxWidthProperty.DefaultMetadata.DefaultValue;
             }
-            if (parsedValue0 < 1)
+            if (parsedValue < 1)
             {
                 return PageIndexBoxMaxWidthProperty.DefaultMetadata.DefaultValue;
             }
-            return b;
+            return baseValue;
         }
 
         /// <summary>
         /// This follows the same rule as the page-index box width, falling back to the default of
         /// 82.
         /// </summary>
-        private static object CoercePageSizeBoxMaxWidth(DependencyObject a, object b)
+        private static object CoercePageSizeBoxMaxWidth(DependencyObject d, object baseValue)
         {
-            var pagination = a as HsPagination;
+            var pagination = d as HsPagination;
             if (pagination == null) {
                 return PageSizeBoxMaxWidthProperty.DefaultMetadata.DefaultValue;
             }
-            int parsedValue0;
-            if (!int.TryParse(b.ToString(), out parsedValue0))
+            int parsedValue;
+            if (!int.TryParse(baseValue.ToString(), out parsedValue))
             {
                 return PageSizeBoxMaxWidthProperty.DefaultMetadata.DefaultValue;
             }
-            if (parsedValue0 < 1)
+            if (parsedValue < 1)
             {
                 return PageSizeBoxMaxWidthProperty.DefaultMetadata.DefaultValue;
             }
-            return b;
+            return baseValue;
         }
 
 

@@ -388,9 +388,7 @@ namespace TORREBEX.WPF.Controls
 		/// </summary>
 		internal void SetCheckState(bool? isChecked, bool tmpBindManLinkCheck, bool hsTreeViewItemManLinkCheck)
 		{
-			bool? isChecked2 = IsChecked;
-			bool? flag = isChecked;
-			if (isChecked2.GetValueOrDefault() == flag.GetValueOrDefault() && isChecked2.HasValue == flag.HasValue)
+			if (IsChecked == isChecked)
 			{
 				return;
 			}
