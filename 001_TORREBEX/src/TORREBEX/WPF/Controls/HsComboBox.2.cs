@@ -60,9 +60,9 @@ namespace TORREBEX.WPF.Controls
             WatermarkSizeProperty = HsTextBox.WatermarkSizeProperty.AddOwner(typeof(HsComboBox), new FrameworkPropertyMetadata(12.0, FrameworkPropertyMetadataOptions.Inherits));
             WatermarkBrushProperty = DependencyProperty.Register("WatermarkBrush", typeof(System.Windows.Media.SolidColorBrush), typeof(HsComboBox), new PropertyMetadata(null));
             // ValidationRules is shared with HsTextBox but gets its own change callback here.
-            // Assigning a new rules value on this control goes through OnComboBoxPropertyChanged2,
+            // Assigning a new rules value on this control goes through OnComboBoxPropertyChanged,
             // the same path as ItemsSource and the checked-item properties.
-            ValidationRulesProperty = HsTextBox.ValidationRulesProperty.AddOwner(typeof(HsComboBox), new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.Inherits, new PropertyChangedCallback(HsComboBox.OnComboBoxPropertyChanged2)));
+            ValidationRulesProperty = HsTextBox.ValidationRulesProperty.AddOwner(typeof(HsComboBox), new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.Inherits, new PropertyChangedCallback(HsComboBox.OnComboBoxPropertyChanged)));
             // Shared with HsTextBox. By default, validation runs as soon as the property changes
             // rather than on lost focus.
             ValidationTriggerProperty = HsTextBox.ValidationTriggerProperty.AddOwner(typeof(HsComboBox), new FrameworkPropertyMetadata(UpdateSourceTrigger.PropertyChanged, FrameworkPropertyMetadataOptions.Inherits));
@@ -90,12 +90,12 @@ namespace TORREBEX.WPF.Controls
             LabelContentMarginProperty = DependencyProperty.Register("LabelContentMargin", typeof(Thickness), typeof(HsComboBox), new UIPropertyMetadata(new Thickness(0)));
             ItemSelectedBackgroundBrushProperty = DependencyProperty.Register("ItemSelectedBackgroundBrush", typeof(System.Windows.Media.SolidColorBrush), typeof(HsComboBox), new UIPropertyMetadata(null));
             ItemMouseOverBackgroundBrushProperty = DependencyProperty.Register("ItemMouseOverBackgroundBrush", typeof(System.Windows.Media.SolidColorBrush), typeof(HsComboBox), new UIPropertyMetadata(null));
-            EnableCheckLabelModelProperty = DependencyProperty.Register("EnableCheckLabelModel", typeof(bool), typeof(HsComboBox), new UIPropertyMetadata(false, new PropertyChangedCallback(HsComboBox.OnComboBoxPropertyChanged2)));
+            EnableCheckLabelModelProperty = DependencyProperty.Register("EnableCheckLabelModel", typeof(bool), typeof(HsComboBox), new UIPropertyMetadata(false, new PropertyChangedCallback(HsComboBox.OnComboBoxPropertyChanged)));
             // This registers a separate "ItemsSource" property owned by HsComboBox, not the
             // identifier inherited from ItemsControl. Only changes made through this identifier
-            // reach OnComboBoxPropertyChanged2, so bindings must target the HsComboBox property
+            // reach OnComboBoxPropertyChanged, so bindings must target the HsComboBox property
             // for the callback to run.
-            ItemsSourceProperty = DependencyProperty.Register("ItemsSource", typeof(IEnumerable), typeof(HsComboBox), new UIPropertyMetadata(null, new PropertyChangedCallback(HsComboBox.OnComboBoxPropertyChanged2)));
+            ItemsSourceProperty = DependencyProperty.Register("ItemsSource", typeof(IEnumerable), typeof(HsComboBox), new UIPropertyMetadata(null, new PropertyChangedCallback(HsComboBox.OnComboBoxPropertyChanged)));
             // Defaults to single selection. Multiple choice has to be turned on explicitly.
             SelectionModelProperty = DependencyProperty.Register("SelectionModel", typeof(EnumSelectionModel), typeof(HsComboBox), new UIPropertyMetadata(EnumSelectionModel.Single));
             DisplayColumnNamesProperty = DependencyProperty.Register("DisplayColumnNames", typeof(string), typeof(HsComboBox), new UIPropertyMetadata(null));
@@ -110,18 +110,18 @@ namespace TORREBEX.WPF.Controls
             // matching is opt-in.
             TextSearchModelProperty = DependencyProperty.Register("TextSearchModel", typeof(EnumTextSearchModel), typeof(HsComboBox), new UIPropertyMetadata(EnumTextSearchModel.Strict));
             // InnerText starts as string.Empty rather than null and binds two-way by default. Each
-            // change, including one pushed back from the source, runs OnComboBoxPropertyChanged2.
-            InnerTextProperty = DependencyProperty.Register("InnerText", typeof(string), typeof(HsComboBox), new FrameworkPropertyMetadata(string.Empty, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, new PropertyChangedCallback(HsComboBox.OnComboBoxPropertyChanged2)));
+            // change, including one pushed back from the source, runs OnComboBoxPropertyChanged.
+            InnerTextProperty = DependencyProperty.Register("InnerText", typeof(string), typeof(HsComboBox), new FrameworkPropertyMetadata(string.Empty, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, new PropertyChangedCallback(HsComboBox.OnComboBoxPropertyChanged)));
             // The default culture is "zh-CN". This is the one property in the list that goes to
-            // OnComboBoxPropertyChanged rather than OnComboBoxPropertyChanged2. It binds two-way
+            // OnCurrentLanguageChanged rather than OnComboBoxPropertyChanged. It binds two-way
             // by default, so a language change made inside the control flows back to the bound
             // source.
-            CurrentLanguageProperty = DependencyProperty.Register("CurrentLanguage", typeof(string), typeof(HsComboBox), new FrameworkPropertyMetadata("zh-CN", FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, new PropertyChangedCallback(HsComboBox.OnComboBoxPropertyChanged)));
+            CurrentLanguageProperty = DependencyProperty.Register("CurrentLanguage", typeof(string), typeof(HsComboBox), new FrameworkPropertyMetadata("zh-CN", FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, new PropertyChangedCallback(HsComboBox.OnCurrentLanguageChanged)));
             // CheckedItems and CheckedItem bind two-way by default, so a selection made in the
             // control is written back to the view model without Mode=TwoWay. Both start as null,
             // so code reading them must handle the case where nothing has been assigned.
-            CheckedItemsProperty = DependencyProperty.Register("CheckedItems", typeof(IList), typeof(HsComboBox), new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, new PropertyChangedCallback(HsComboBox.OnComboBoxPropertyChanged2)));
-            CheckedItemProperty = DependencyProperty.Register("CheckedItem", typeof(object), typeof(HsComboBox), new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, new PropertyChangedCallback(HsComboBox.OnComboBoxPropertyChanged2)));
+            CheckedItemsProperty = DependencyProperty.Register("CheckedItems", typeof(IList), typeof(HsComboBox), new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, new PropertyChangedCallback(HsComboBox.OnComboBoxPropertyChanged)));
+            CheckedItemProperty = DependencyProperty.Register("CheckedItem", typeof(object), typeof(HsComboBox), new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, new PropertyChangedCallback(HsComboBox.OnComboBoxPropertyChanged)));
             ToggleBtnBackgroundProperty = DependencyProperty.Register("ToggleBtnBackground", typeof(System.Windows.Media.SolidColorBrush), typeof(HsComboBox), new PropertyMetadata(null));
             ToggleBtnMouseOverBackgroundProperty = DependencyProperty.Register("ToggleBtnMouseOverBackground", typeof(System.Windows.Media.SolidColorBrush), typeof(HsComboBox), new PropertyMetadata(null));
             ToggleBtnPressedBackgroundProperty = DependencyProperty.Register("ToggleBtnPressedBackground", typeof(System.Windows.Media.SolidColorBrush), typeof(HsComboBox), new PropertyMetadata(null));
@@ -170,9 +170,9 @@ namespace TORREBEX.WPF.Controls
             BtnArrowContentTemplateProperty = DependencyProperty.Register("BtnArrowContentTemplate", typeof(DataTemplate), typeof(HsComboBox), new FrameworkPropertyMetadata(null));
             // IsSelectAll and IsSelectAllFliter are typed bool?, which allows a third, null state
             // besides checked and unchecked. The boxed false default fits that type. Both route
-            // changes to OnComboBoxPropertyChanged2.
-            IsSelectAllProperty = DependencyProperty.Register("IsSelectAll", typeof(bool?), typeof(HsComboBox), new PropertyMetadata(false, new PropertyChangedCallback(HsComboBox.OnComboBoxPropertyChanged2)));
-            IsSelectAllFliterProperty = DependencyProperty.Register("IsSelectAllFliter", typeof(bool?), typeof(HsComboBox), new PropertyMetadata(false, new PropertyChangedCallback(HsComboBox.OnComboBoxPropertyChanged2)));
+            // changes to OnComboBoxPropertyChanged.
+            IsSelectAllProperty = DependencyProperty.Register("IsSelectAll", typeof(bool?), typeof(HsComboBox), new PropertyMetadata(false, new PropertyChangedCallback(HsComboBox.OnComboBoxPropertyChanged)));
+            IsSelectAllFliterProperty = DependencyProperty.Register("IsSelectAllFliter", typeof(bool?), typeof(HsComboBox), new PropertyMetadata(false, new PropertyChangedCallback(HsComboBox.OnComboBoxPropertyChanged)));
             // Both DeleteIconResourceKey and ClearIconResourceKey default to the same resource key
             // string, so the delete and clear buttons show the same icon unless one of them is
             // overridden.

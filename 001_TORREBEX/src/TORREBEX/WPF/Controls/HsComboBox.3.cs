@@ -690,7 +690,7 @@ namespace TORREBEX.WPF.Controls
             }
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private static void OnComboBoxPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        private static void OnCurrentLanguageChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             HsComboBox c = d as HsComboBox;
             // The display text is built first and then pushed in one call, so every property

@@ -109,7 +109,7 @@ namespace TORREBEX.WPF.Controls
         /// <summary>
         /// 依赖属性改变时的处理
         /// </summary>
-        private static void OnComboBoxPropertyChanged2(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        private static void OnComboBoxPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             var ctrl = d as HsComboBox;
             if (ctrl == null) return;
