@@ -139,11 +139,7 @@ namespace TORREBEX.WPF.Controls
 					if (item is TabItem)
 					{
 						TabItem ti = item as TabItem;
-						ti.AllowDrop = true;
-						ti.PreviewMouseMove -= new MouseEventHandler(BaseTabItem_MouseMove);
-						ti.PreviewMouseMove += new MouseEventHandler(BaseTabItem_MouseMove);
-						ti.DragOver -= new DragEventHandler(BaseTabItem_DragOver);
-						ti.DragOver += new DragEventHandler(BaseTabItem_DragOver);
+						EnableTabDrag(ti);
 						// Only Visible items are listed here, while the Add branch below also
 						// accepts Hidden ones.
 						if (ti.Visibility.Equals(Visibility.Visible))
@@ -163,6 +159,18 @@ namespace TORREBEX.WPF.Controls
 				SelectionChanged += new SelectionChangedEventHandler(HsTabControl_SelectionChanged);
 			}
 			SizeChanged += new SizeChangedEventHandler(HsTabControl_SizeChanged);
+		}
+		/// <summary>
+		/// Lets the tab be dragged and dropped on; removing first keeps a tab met twice (in the
+		/// template pass and when added) from holding each handler twice.
+		/// </summary>
+		private void EnableTabDrag(TabItem ti)
+		{
+			ti.AllowDrop = true;
+			ti.PreviewMouseMove -= new MouseEventHandler(BaseTabItem_MouseMove);
+			ti.PreviewMouseMove += new MouseEventHandler(BaseTabItem_MouseMove);
+			ti.DragOver -= new DragEventHandler(BaseTabItem_DragOver);
+			ti.DragOver += new DragEventHandler(BaseTabItem_DragOver);
 		}
 		/// <summary>
 		/// 整体控件大小变更时触发。
@@ -204,14 +212,7 @@ namespace TORREBEX.WPF.Controls
 						foreach (object item in e.NewItems)
 						{
 							if (item is TabItem)
-							{
-								TabItem added = item as TabItem;
-								added.AllowDrop = true;
-								added.PreviewMouseMove -= new MouseEventHandler(BaseTabItem_MouseMove);
-								added.PreviewMouseMove += new MouseEventHandler(BaseTabItem_MouseMove);
-								added.DragOver -= new DragEventHandler(BaseTabItem_DragOver);
-								added.DragOver += new DragEventHandler(BaseTabItem_DragOver);
-							}
+								EnableTabDrag(item as TabItem);
 							if (item is TabItem && !(item as TabItem).Visibility.Equals(Visibility.Collapsed))
 							{
 								int index = Items.IndexOf(item);
