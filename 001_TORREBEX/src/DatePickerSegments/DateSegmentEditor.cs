@@ -537,7 +537,6 @@ namespace DatePickerSegments
                 // 入力途中で別のブロックが選ばれたときにその日時で入力された
                 // 文字列を有効な値に変換して反映させます
                 // 例:							   2005 -> 20/05/2005
-                lastSegmentFormat = block.GetFormat();
                 DateTime adjusted = CurrentSegment.AdjustDateTime(Picker.GetValueOrNow(), CurrentSegment.ParseDisplayedValue(), false);
 
                 // 書き換えたブロック(CurrentSegment)に年の項目が含まれているなら年の調整を加える
@@ -547,7 +546,10 @@ namespace DatePickerSegments
                 if (adjusted != Picker.Value)
                     Picker.Value = adjusted;
 
+                // RefreshText reselects CurrentSegment, the segment being left, so the new format
+                // is stored only after it.
                 RefreshText();
+                lastSegmentFormat = block.GetFormat();
             }
             else
             {
