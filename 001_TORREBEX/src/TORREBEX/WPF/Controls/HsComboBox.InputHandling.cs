@@ -277,7 +277,7 @@ namespace TORREBEX.WPF.Controls
                             }
                             e.Handled = true;
                             CheckableItem item = this.SelectedItem as CheckableItem;
-                            item.IsChecked = true;
+                            if (item != null) item.IsChecked = true;
                             editableTextBox.SelectAll();
                         }
                         else if (e.Key == InputKey.Right) //右方向键
@@ -286,7 +286,7 @@ namespace TORREBEX.WPF.Controls
                             LastSelectedIndex = this.SelectedIndex;
                             e.Handled = true;
                             CheckableItem item = this.SelectedItem as CheckableItem;
-                            item.IsChecked = true;
+                            if (item != null) item.IsChecked = true;
                             editableTextBox.SelectAll();
                         }
                     }
