@@ -488,14 +488,10 @@ namespace TORREBEX.WPF.Controls
                             // Each selected row becomes one line of semicolon-separated values.
                             sb.AppendLine(str1);
                         }
-                        // The clipboard is written only when the text differs from the last row
-                        // copy, so repeating Ctrl+C on the same selection does not touch the
-                        // clipboard again.
-                        if (loadingMaskText != sb.ToString())
-                        {
-                            Clipboard.SetDataObject(sb.ToString());
-                            loadingMaskText = sb.ToString();
-                        }
+                        // Every Ctrl+C writes the clipboard, even for the same rows, since
+                        // another program may have replaced its content in between.
+                        Clipboard.SetDataObject(sb.ToString());
+                        loadingMaskText = sb.ToString();
                     }
                     if (!string.IsNullOrEmpty(Text))
                     {
