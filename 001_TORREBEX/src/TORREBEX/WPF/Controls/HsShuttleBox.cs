@@ -227,9 +227,11 @@ namespace TORREBEX.WPF.Controls
             {
                 _item = sitem;
             }
-            // Removal skips TempSource and the all-checked state, so a removed checked item stays
-            // in TempSource and IsCheckedAll is not recalculated.
             Source.Remove(_item);
+            // A removed checked item leaves TempSource too, and the all-checked state is worked
+            // out again from the items left.
+            if (_item.IsChecked) TempSource.Remove(TempSource.LastOrDefault(s => s.Data == _item.Data));
+            if (sources.Any(s => s.IsChecked)) SetHasFlaseStatus(); else SetHasTrueStatus();
 
         }
 
