@@ -296,19 +296,19 @@ namespace TORREBEX.WPF.Controls
         {
             HsTimePicker picker = d as HsTimePicker;
             // OlEstimatedTime holds the last value the lists wrote into TimeValue; when the new
-            // value equals it, the lists are already in step, so the sync and the ValueChanged
-            // event are skipped. A value typed or bound from outside differs from it, so the lists
-            // are updated and the event is raised.
-            if (picker.OlEstimatedTime.Equals(e.NewValue.ToString())) return;
-            // e.NewValue.ToString() needs a non-null value; a null TimeValue would throw here
-            // before any list is touched.
-            picker.SetTimeValuePart(e.NewValue.ToString());
+            // value equals it, the lists are already in step, so only the sync is skipped. A
+            // value typed or bound from outside differs from it, so the lists are updated. The
+            // ValueChanged event is raised either way.
+            if (!picker.OlEstimatedTime.Equals(e.NewValue.ToString()))
+                picker.SetTimeValuePart(e.NewValue.ToString());
             picker.RaiseEvent(new RoutedEventArgs(ValueChangedEvent));
         }
 
         private static object OnTimeValuePropertyCoerce(DependencyObject d, object value)
         {
-            return value;
+            // A null value, such as one bound from a null source property, is held as an empty
+            // string, so TimeValue is never null.
+            return value ?? string.Empty;
         }
 
         /// <summary>
@@ -451,7 +451,7 @@ namespace TORREBEX.WPF.Controls
                         }
 
                         // Writing TimeValue after OlEstimatedTime makes OnTimeValuePropertyChanged
-                        // see an equal string and return early, so a list selection does not feed
+                        // see an equal string and skip the sync, so a list selection does not feed
                         // back into SetTimeValuePart and reselect the lists it came from.
                         TimeValue = this.OlEstimatedTime;
                     }
