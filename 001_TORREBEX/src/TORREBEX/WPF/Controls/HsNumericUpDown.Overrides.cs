@@ -696,9 +696,9 @@ namespace TORREBEX.WPF.Controls
 
                         if (u.SupportFormatWithInputting && !string.IsNullOrEmpty(u.StringFormat))
                         {
-                            // While format-while-typing is on, focusing a non-empty text box
-                            // resets Value to 0.
-                            if (u.valueTextBox.Text != "")
+                            // While format-while-typing is on, focusing an empty text box sets
+                            // Value to 0; a number already shown is kept.
+                            if (u.valueTextBox.Text == "")
                                 u.Value = 0;
                         }
                     }
