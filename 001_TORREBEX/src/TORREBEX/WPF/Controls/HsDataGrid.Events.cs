@@ -491,7 +491,6 @@ namespace TORREBEX.WPF.Controls
                         // Every Ctrl+C writes the clipboard, even for the same rows, since
                         // another program may have replaced its content in between.
                         Clipboard.SetDataObject(sb.ToString());
-                        loadingMaskText = sb.ToString();
                     }
                     if (!string.IsNullOrEmpty(Text))
                     {
